@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class CameraHook : MonoBehaviour
+{
+    private void Start()
+    {
+        
+    }
+
+    private void Update()
+    {
+    }
+}

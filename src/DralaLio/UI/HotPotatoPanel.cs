@@ -1,0 +1,25 @@
+using MoreMountains.Tools;
+using DralaLio.HotPotato;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+
+namespace DralaLio.UI
+{
+    /// <summary>
+    /// Each icon change bumps the panel to 1.1 scale and back within 0.4 s in total (2 loops of 0.2
+    /// s).
+    /// </summary>
+    public class HotPotatoPanel : MonoBehaviour
+    {
+        public Image icon;
+
+        public void UpdateIcon(Sprite newIcon)
+        {
+            icon.sprite = newIcon;
+            // Repeated calls start new scale tweens without killing older ones.
+            transform.DOScale(1.1f, 0.2f).SetLoops(2, LoopType.Yoyo);
+        }
+    }
+}

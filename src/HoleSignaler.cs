@@ -1,0 +1,80 @@
+using BrunoMikoski.AnimationSequencer;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Shows the shield and highlight over a hole and plays block or unblock animations when the state
+/// changes.
+/// </summary>
+public class HoleSignaler : MonoBehaviour
+{
+    [SerializeField]
+    public bool shieldActive = true;
+    public bool blockActive;
+
+    [SerializeField]
+    private GameObject shield;
+
+    [SerializeField]
+    private GameObject highlightHolder;
+
+    [SerializeField]
+    private AnimationSequencerController blockAnimation;
+    [SerializeField]
+    private AnimationSequencerController unblockAnimation;
+
+    private void Start()
+    {
+    }
+
+    public void Init(bool b = true)
+    {
+        shield.SetActive(shieldActive);
+        highlightHolder.SetActive(shieldActive);
+        var gameMode = SingletonMB<GameType>.Instance.gameModeData;
+        // Without hole indicators in this game mode both visuals stay hidden and no toggle
+        // animation plays.
+        if (gameMode.useHoleIndicator) ToggleBlock(b);
+        else 
+        {
+            highlightHolder.gameObject.SetActive(false);
+            shield.gameObject.SetActive(false);
+        }
+    }
+
+    IEnumerator Toggler()
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds(6f);
+            ToggleBlock();
+        }
+    }
+
+    [ContextMenu("Toggle")]
+    public void ToggleBlock()
+    {
+        // Inverts blockActive, but ToggleBlock(bool) compares against shieldActive, so these two
+        // flags decide different things.
+        ToggleBlock(!blockActive);
+    }
+
+    public void ToggleBlock(bool b)
+    {
+        // Calling with the current state does nothing, so no animation is replayed.
+        if (shieldActive == b)
+        {
+            Debug.Log("hole was already in state");
+            return;
+        }
+        if (b)
+        {
+            blockAnimation.Play();
+        }
+        else
+        {
+            unblockAnimation.Play();
+        }
+        shieldActive = b;
+    }
+}

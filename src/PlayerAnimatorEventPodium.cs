@@ -1,0 +1,28 @@
+using FMODUnity;
+using UnityEngine;
+
+/// <summary>
+/// Forwards animation events from the podium model to the PlayerPodium above it.
+/// </summary>
+public class PlayerAnimatorEventPodium : MonoBehaviour
+{
+    private PlayerPodium playerItem;
+
+    public void PlayFootStep()
+    {
+        var manager = GetPlayerComponentManager();
+        manager.PlayFootStepSound();
+    }
+
+    /// <summary>
+    /// Looked up lazily and cached; this is null if there is no PlayerPodium parent.
+    /// </summary>
+    public PlayerPodium GetPlayerComponentManager()
+    {
+        if (playerItem == null)
+        {
+            playerItem = GetComponentInParent<PlayerPodium>();
+        }
+        return playerItem;
+    }
+}

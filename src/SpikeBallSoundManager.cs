@@ -1,0 +1,91 @@
+using UnityEngine;
+using FMOD.Studio;
+using FMODUnity;
+using DralaLio.BallComponent;
+
+/// <summary>
+/// Spike ball variant: rolling sound follows speed and the deploy state, wall hits report
+/// deployment.
+/// </summary>
+public class SpikeBallSoundManager : BallSoundManager
+{
+    [EventRef]
+    public string spikeKillSoundEvent = "";
+    [EventRef]
+    public string spikeDeploySoundEvent = "";
+
+    private bool isSpikeBallDeploy;
+
+    protected override void Awake()
+    {
+        // Uses BallItemClient from the root as the component manager, in place of the base lookup.
+        componentManager = transform.root.GetComponent<BallItemClient>();
+        
+        soundPlayer.LinkEventWithParameter(ballRollingSoundEvent, currentSpeedName, ref currentSpeedId);
+        // Wall impacts are linked to the deploy parameter, not the force parameter used by the
+        // base class.
+        soundPlayer.LinkEventWithParameter(impactWallSoundEvent, isDeployWallCollisionName, ref isDeployWallCollisionId);
+        soundPlayer.LinkEventWithParameter(impactBallSoundEvent, impactForceBallName, ref impactForceBallId);
+    }
+
+    protected void FixedUpdate()
+    {
+        // Below 0.1 speed the rolling loop stops; above it the loop is started or updated every
+        // physics step.
+        if (componentManager.CurrentVelocity.magnitude >= 0.1f)
+        {
+            float bSpeed = componentManager.CurrentVelocity.magnitude;
+            bSpeed = SingletonMB<GameType>.Instance.gamePhysicData.GetBallSpeedScaled(bSpeed);
+
+            // Deploy is sent as 1 or 0 alongside the scaled speed.
+            soundPlayer.PlayContiniousSound(ballRollingSoundEvent, ref currentSpeedId, bSpeed, ref isDeployId, isSpikeBallDeploy ? 1 : 0);
+        }
+        else
+        {
+            soundPlayer.StopContiniousSound(ballRollingSoundEvent);
+        }
+    }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        // Fires at once with the current state so the deploy flag is right on enable.
+        componentManager.Property_SpeedState.AddEventAndFire(CanKillChanged, this);
+    }
+
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        componentManager.Property_SpeedState.RemoveEvent(CanKillChanged);
+
+    }
+
+    private void CanKillChanged(SpeedState speedState)
+    {
+        // Any speed state other than None counts as deployed; the deploy sound plays on every
+        // change into a deployed state.
+        bool isSpikeBall = speedState != SpeedState.None;
+
+        isSpikeBallDeploy = isSpikeBall;
+        
+        if (isSpikeBallDeploy)
+        {
+            PlaySpikeDeploySound();
+        }
+    }
+
+    public override void PlayCollisionWithWallSound(float force)
+    {
+        soundPlayer.PlaySound(impactWallSoundEvent, ref isDeployWallCollisionId, isSpikeBallDeploy, 0f, 1f, ref impactForceWallId, force);
+    }
+
+    public void PlaySpikeDeploySound()
+    {
+        soundPlayer.PlaySound(spikeDeploySoundEvent);
+    }
+
+    public void PlaySpikeKillSound()
+    {
+        soundPlayer.PlaySound(spikeKillSoundEvent);
+    }
+}
