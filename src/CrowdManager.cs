@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using FMODUnity;
 using MoreMountains.Tools;
-using SharedData;
+using DralaLio.BallComponent;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;

@@ -61,7 +61,7 @@ public class HoleClient : MonoBehaviour
     {
         // Binds the validity parameter once so AnimateFall can drive the same event through
         // holeValidityId.
-        SoundPlayer.LinkEventWithParameter(holeSoundEvent, holeParameterValidityName, out holeValidityId);
+        SoundPlayer.LinkEventWithParameter(holeSoundEvent, holeParameterValidityName, ref holeValidityId);
 
         levelManager = SingletonMB<LevelManagerClient>.Instance;
         // Indexing by Id means a second hole with the same Id replaces the first entry.
@@ -159,7 +159,7 @@ public class HoleClient : MonoBehaviour
             MMCameraShakeEvent.Trigger(data.shakeOnKillDuration, data.shakeOnKillAmplitude, data.shakeOnKillFrequency);
         }
 
-        SoundPlayer.PlaySound(holeSoundEvent, out holeValidityId, soundEvent, 0f, 1f);
+        SoundPlayer.PlaySound(holeSoundEvent, ref holeValidityId, soundEvent, 0f, 1f);
 
         if (!isBlackHole)
         {

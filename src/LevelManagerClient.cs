@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using Rewired;
-using SharedData;
 using UnityEngine;
 using MoreMountains.TopDownEngine;
 using DralaLio.BallComponent;
@@ -960,7 +959,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         {
             if (ModifierDataInventory.Instance.ModifiersPerType.TryGetValue(type, out ModifierData modifierData))
             {
-                player.PlayerItem.PlayerModifierCanvas.Add(modifierData);
+                player.PlayerItem.PlayerModifierCanvas.Add(modifierData, gain);
             }
         }
     }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using DralaLio;
+using DralaLio.PlayerComponents;
 using Shapes;
 using UnityEngine;
 

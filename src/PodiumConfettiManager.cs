@@ -1,4 +1,3 @@
-using SharedData.Networking.Messages.NetDataStructures;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

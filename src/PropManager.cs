@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utils;
 
 // Manages props assignment
 public class PropManager : MonoBehaviour

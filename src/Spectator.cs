@@ -4,7 +4,6 @@ using FSG.MeshAnimator;
 using FSG.MeshAnimator.ShaderAnimated;
 using UnityEngine;
 using UnityEngine.SubsystemsImplementation;
-using Utils;
 using UnityEngine.SceneManagement;
 using System.Linq;
 using System;

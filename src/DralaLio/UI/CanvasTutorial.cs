@@ -3,7 +3,6 @@ using BrunoMikoski.AnimationSequencer;
 using I2.Loc;
 using MoreMountains.Tools;
 using UnityEngine;
-using static DralaLio.UI.MultiplayerScreenManager;
 using DralaLio.RandomRules;
 using DG.Tweening;
 

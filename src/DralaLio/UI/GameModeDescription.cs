@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 
 using I2.Loc;
-using DralaLio.GoalColourChangers;
 using BrunoMikoski.AnimationSequencer;
 
 namespace DralaLio.UI

@@ -2,7 +2,6 @@ using BrunoMikoski.AnimationSequencer;
 using DG.Tweening;
 using I2.Loc;
 using MoreMountains.Tools;
-using DralaLio.Messages;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

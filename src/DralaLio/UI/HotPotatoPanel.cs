@@ -1,5 +1,4 @@
 using MoreMountains.Tools;
-using DralaLio.HotPotato;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

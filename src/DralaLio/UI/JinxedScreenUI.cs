@@ -1,6 +1,5 @@
 using DG.Tweening;
 using MoreMountains.Tools;
-using DralaLio.JinxedBall;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,7 @@ using DralaLio.RandomRules;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DralaLio.Modifiers;
-using DralaLio.WoollyBallGM;
+using DG.Tweening;
 
 namespace DralaLio.UI
 {

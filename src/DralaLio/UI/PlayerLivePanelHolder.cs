@@ -2,7 +2,6 @@ namespace DralaLio.UI {
 	using FMODUnity;
 	using MoreMountains.Tools;
 	using UnityEngine;
-	using LanletorUtilities;
 	
 	public class PlayerLivePanelHolder : MonoBehaviour, MMEventListener<DralaLioClientEvent>
 	{

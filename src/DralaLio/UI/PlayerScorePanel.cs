@@ -2,7 +2,6 @@ using System;
 using FMOD.Studio;
 using FMODUnity;
 using MoreMountains.Tools;
-using LanletorUtilities;
 using UnityEngine;
 using UnityEngine.ParticleSystemJobs;
 using UnityEngine.UI;

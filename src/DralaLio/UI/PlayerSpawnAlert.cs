@@ -5,7 +5,6 @@ namespace DralaLio.UI {
 	using System.Collections;
 	using System.Collections.Generic;
 	using BrunoMikoski.AnimationSequencer;
-	using LanletorUtilities;
 	using UnityEngine.UI;
 	
 	public class PlayerSpawnAlert : MonoBehaviour {

@@ -3,7 +3,6 @@ namespace DralaLio.UI {
 	using UnityEngine;
 	
 	using BrunoMikoski.AnimationSequencer;
-	using LanletorUtilities;
 	using UnityEngine.UI;
 	
 	public class PlayerVoteToken : MonoBehaviour

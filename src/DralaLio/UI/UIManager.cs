@@ -4,7 +4,6 @@ using DG.Tweening;
 using FMODUnity;
 using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
-using DralaLio.Team;
 using Rewired;
 using TMPro;
 using UnityEngine;

@@ -44,7 +44,7 @@ namespace MoreMountains.TopDownEngine
 			// Other event types are ignored.
 			switch(cinemachineBrainEvent.EventType)
 			{
-				case MMCinemachineBrainEventTypes.SetDefaultBlendDuration:
+				case MMCinemachineBrainEventTypes.ChangeBlendDuration:
 					SetDefaultBlendDuration (cinemachineBrainEvent.Duration);
 					break;
 			}

@@ -1,0 +1,6 @@
+public enum DralaLioModifierEventTypes
+{
+    ModifierAdded,
+    ModifierRemoved,
+    ModifierReceived
+}

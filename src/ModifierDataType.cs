@@ -1,0 +1,5 @@
+public enum ModifierDataType
+{
+    RocketSnail,
+    JinxCurseItemContraint
+}

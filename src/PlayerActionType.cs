@@ -1,0 +1,5 @@
+public enum PlayerActionType
+{
+    Combo,
+    Ability
+}

@@ -1,0 +1,6 @@
+public enum UpdateScoreEventType
+{
+    EndRound,
+    RoundCalcul,
+    SteamLoad
+}
