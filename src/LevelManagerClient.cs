@@ -1286,6 +1286,9 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
                 if (spawnerManager != null)
                     spawnerManager.DisableSpawnAlert();
                 break;
+            case GameState.MatchOver:
+                DralaLioClientEvent.Trigger(DralaLioEventTypes.MatchOver);
+                break;
             case GameState.LevelChangeCountdown:
                 scorePanelManager.RevealScoreBoard();
                 break;
