@@ -305,7 +305,7 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
         BallItemClient targetBall = null;
         switch (dralaLioEvent.EventType)
         {
-            case DralaLioEventTypes.Ready:
+            case DralaLioEventTypes.OnBallSpawned:
                 // Only Tennis and Football games track the ball; it must be Objects[0] of the
                 // event.
                 if (gameName.Equals("Tennis") || gameName.Equals("Football"))
@@ -314,7 +314,7 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
                     AddPoI(targetBall.transform);
                 }
                 break;
-            case DralaLioEventTypes.GoalScored:
+            case DralaLioEventTypes.OnBallDisabled:
                 if (gameName.Equals("Tennis") || gameName.Equals("Football"))
                 {
                     targetBall = dralaLioEvent.Objects[0] as BallItemClient;
@@ -328,7 +328,7 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
     {
         switch (dralaLioEvent.EventType)
         {
-            case DralaLioEventTypes.EnableInputs:
+            case DralaLioEventTypes.StartGame:
                 SoundPlayer.Instance.PlayContiniousSound(crowdIdleSoundEvent, true);
                 break;
         }

@@ -486,6 +486,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         // The camera follows the first player item, so at least one player item must exist.
         MMCameraEvent.Trigger(MMCameraEventTypes.SetTargetCharacter, PlayersItem[0]);
         MMCameraEvent.Trigger(MMCameraEventTypes.StartFollowing);
+        MoreMountains.Tools.MMGameEvent.Trigger("Load");
     }
     
     // #*#*#*# NETWORK EVENT #*#*#*#
@@ -576,6 +577,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     public void StartGame()
     {
         DralaLioClientEvent.Trigger(DralaLioEventTypes.StartGame);
+        DralaLioEvent.Trigger(DralaLioEventTypes.StartGame);
         
         ReInput.configuration.autoAssignJoysticks = true;
         ReInput.configuration.assignJoysticksToPlayingPlayersOnly = true;

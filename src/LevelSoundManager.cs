@@ -73,10 +73,10 @@ public class LevelSoundManager : SingletonMB<LevelSoundManager>, MMEventListener
     {
         switch (dralaLioEvent.EventType)
         {
-            case DralaLioEventTypes.EndGame:
+            case DralaLioEventTypes.MatchOver:
                 PlayEndGameSound();
                 break;
-            case DralaLioEventTypes.EnableInputs:
+            case DralaLioEventTypes.StartGame:
                 // The client event passes true and the shared event false to the same ambiance
                 // call; the order they arrive decides the final state.
                 SoundPlayer.PlayContiniousSound(ambianceSoundEvent, true);
@@ -86,7 +86,7 @@ public class LevelSoundManager : SingletonMB<LevelSoundManager>, MMEventListener
 
     public void OnMMEvent(DralaLioEvent dralaLioEvent)
     {
-        if (dralaLioEvent.EventType == DralaLioEventTypes.EnableInputs)
+        if (dralaLioEvent.EventType == DralaLioEventTypes.StartGame)
         {
             SoundPlayer.PlayContiniousSound(ambianceSoundEvent, false);
         }

@@ -86,6 +86,11 @@ public class Spectator : MonoBehaviour
        
     }
 
+    private void Update()
+    {
+        lookAtTarget();
+    }
+
 
     [ContextMenu("add test prop")]
     public void TestAddProp(){
@@ -170,8 +175,8 @@ public class Spectator : MonoBehaviour
     public void SetFavourite(PlayerItemClient pd)
     {
         favourite = pd;
-        // No snap here, so the spectator turns toward the favourite gradually, but only if
-        // lookAtTarget is driven each frame.
+        // No snap here, so the spectator turns toward the favourite gradually (Update drives
+        // lookAtTarget).
         SetTarget(pd.transform, false);
     }
 
@@ -211,8 +216,10 @@ public class Spectator : MonoBehaviour
     }
 
     public void GenerateProps(){
-        
-
+        if (UnityEngine.Random.Range(0f, 100f) < handPropChance)
+        {
+            Instantiate(handProps[UnityEngine.Random.Range(0, handProps.Count)], propHolder);
+        }
     }
 
 
