@@ -1,4 +1,4 @@
-// Stand-in for Cinemachine: virtual cameras keep their Follow/LookAt targets, the target group keeps its transform at its members' centre, the brain keeps its default blend.
+// Stand-in for Cinemachine: virtual cameras keep their Follow/LookAt targets, the confiner its bounding volume, the target group keeps its transform at its members' centre, the brain keeps its default blend.
 using System;
 using UnityEngine;
 
@@ -8,6 +8,11 @@ namespace Cinemachine
     {
         public Transform Follow;
         public Transform LookAt;
+    }
+
+    public class CinemachineConfiner : MonoBehaviour
+    {
+        public Collider m_BoundingVolume;
     }
 
     [Serializable]
