@@ -159,6 +159,7 @@ namespace Example
             GameObject spectator = Parts.Prefab("Spectator", typeof(Spectator));
             Parts.Fill(spectator);
             Addressables.Register("crowdPrefab", spectator);
+            CrowdCameraSound.Prefabs();
 
             GameObject alert = Parts.Prefab("SpawnAlert", typeof(RectTransform), typeof(PlayerSpawnAlert));
             Parts.Fill(alert);
@@ -243,6 +244,7 @@ namespace Example
             Parts.Make("CountDown", canvas.transform, typeof(RectTransform), typeof(UICountDown));
             Parts.Make("Tutorial", canvas.transform, typeof(RectTransform), typeof(CanvasTutorial));
             Parts.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+            CrowdCameraSound.Scene(manager);
             Parts.Make("EventSystem", null, typeof(EventSystem));
 
             Parts.Fill(SceneRoots());
