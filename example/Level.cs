@@ -24,8 +24,8 @@ namespace Example
         private static readonly Color[] Colors = { new Color(0.9f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.9f), new Color(0.2f, 0.8f, 0.3f), new Color(0.95f, 0.8f, 0.1f), new Color(0.7f, 0.3f, 0.9f), new Color(1f, 0.5f, 0.1f) };
 
         // Each build starts from a fresh engine (Engine.Reset).
-        // Offline: two local players (input ids 0 and 1) and the in-process server, the level loaded; the host then
-        // starts the server (server.Start()) once the level is there.
+        // Offline: two local players (input ids 0 and 1) and the in-process server, the level loaded; the level sends
+        // PlayerJoined itself.
         public static OfflineServer BuildOffline(int players = 2)
         {
             OfflineServer server = new OfflineServer();
@@ -58,8 +58,8 @@ namespace Example
             for (int i = 0; i < 2; i++)
             {
                 general.teamSetupDatas[i] = ScriptableObject.CreateInstance<TeamSetupData>();
-                general.teamSetupDatas[i].teamId = (byte)i;
-                general.teamSetupDatas[i].color = Colors[i];
+                general.teamSetupDatas[i].teamId = (byte)(i + 1);
+                general.teamSetupDatas[i].color = general.teamSetupDatas[i].HighLightColor = Colors[i];
                 general.teamSetupDatas[i].mat = new Material(Shader.Find("Standard"));
             }
             general.playerSetupDatas = new PlayerSetupData[Colors.Length];
@@ -115,6 +115,7 @@ namespace Example
             lobby.AddComponent<AddressableSceneManager>();
             lobby.AddComponent<AchivementsManager>();
             lobby.AddComponent<GameDataLoader>();
+            Match.Pickables(lobby.GetComponent<GameDataLoader>());
             ClientGSHolder holder = lobby.AddComponent<ClientGSHolder>();
             holder.server = server;
             holder.clientGS = clientGS;
@@ -152,6 +153,7 @@ namespace Example
                 GameObject ball = Parts.Prefab(type + "Client", typeof(BallItemClient));
                 Parts.Make("Model", ball.transform, typeof(MeshRenderer));
                 ball.GetComponent<BallItemClient>().model = ball.transform.GetChild(0).gameObject;
+                Parts.Make("Ring", ball.transform, typeof(RectTransform), typeof(Image), typeof(BallRing));
                 Parts.Fill(ball);
                 Addressables.Register(type + "Client", ball);
             }

@@ -47,17 +47,11 @@ namespace Example
 
         public void Frame(float deltaTime)
         {
-            int opens = Server.OpenCount;
             Engine.Frame(deltaTime);
-            // Offline the level does not send PlayerJoined: the host starts the server once a new level has its listener.
             LevelManagerClient current = LevelManagerClient.Instance;
             if (current != level && current != null && current.Listener != null)
             {
                 level = current;
-                if (Server.OpenCount == opens)
-                {
-                    Offline?.Start();
-                }
             }
             Print();
         }
@@ -167,6 +161,7 @@ namespace Example
                         Show(item.name, shown ? string.Format(CultureInfo.InvariantCulture, "at ({0}, {1}, {2})", (int)Mathf.Round(p.x), (int)Mathf.Round(p.y), (int)Mathf.Round(p.z)) : "hidden");
                     }
                 }
+                Match.Print(level, Show);
             }
             PlayerPodium[] podium = UnityEngine.Object.FindObjectsOfType<PlayerPodium>();
             if (podium.Length > 0)

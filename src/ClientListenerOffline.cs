@@ -28,13 +28,9 @@ public class ClientListenerOffline : IServiceGameListenerClient
     #endregion
 
     #region Game Manager
-    /// <summary>
-    /// Offline the team assignment is not forwarded; the online listener passes it to the level
-    /// manager instead, so teams set here would be ignored.
-    /// </summary>
     public void TeamSetupData(Dictionary<byte, byte> teams)
     {
-        // nothing
+        levelManagerClient.TeamSetupData(teams);
     }
     /// <summary>
     /// Forwards both timestamps so the level manager's time data can align client time with server

@@ -24,10 +24,6 @@ public class ClientListenerOnline : IServiceGameListenerClient
     #endregion
 
     #region Game Manager
-    /// <summary>
-    /// Unlike the offline listener, teams are passed on here, so online matches get their team
-    /// assignment from this call.
-    /// </summary>
     public void TeamSetupData(Dictionary<byte, byte> teams)
     {
         levelManagerClient.TeamSetupData(teams);

@@ -134,7 +134,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         {
             Sender = new ClientSenderOffline();
             Listener = new ClientListenerOffline(this);
-                       
+            Sender.PlayerJoined();
         }
 
         SpecialRulesManager = SpecialRulesManager_Client.Instance;
@@ -245,9 +245,9 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         {
             if (Players.TryGetValue(team.Key, out PlayerClient player))
             {
-                player.PlayerItem.playerSkin.Init(((Team) team.Value));
-                
                 player.SetupData.teamSetupData = teamSetupData[team.Value];
+                
+                player.SetTeam((Team) team.Value);
             }
         }
     }
@@ -435,6 +435,8 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             if (!Pickables.TryGetValue(pickableId, out pickableObjectClient))
             {
                 pickableObjectClient = PickableObjectClient.Spawn(pickableId, item.Value.Position, item.Value.Rotation);
+                if (pickableObjectClient == null) // Cloner has no view on the client
+                    continue;
                 SceneManager.MoveGameObjectToScene(pickableObjectClient.gameObject, clientScene);
                 Pickables.Add(pickableId, pickableObjectClient);
             }

@@ -13,7 +13,7 @@ namespace GameServer
             Core = new ServerCore(() => LevelManagerClient.Instance != null ? LevelManagerClient.Instance.Listener : null, false);
         }
 
-        // What the host calls once the level is loaded (offline, the level never sends PlayerJoined itself).
+        // Runs the server beside the level (its object lasts across scene loads); the level's PlayerJoined opens it.
         public void Start()
         {
             if (!runner)
@@ -23,12 +23,13 @@ namespace GameServer
                 runner = go.AddComponent<ServerRunner>();
             }
             runner.Core = Core;
-            Core.Open();
         }
 
+        // Taken on the server's next step, as a server running beside the level would (the level's Start is over by then).
         public void PlayerJoined()
         {
             Start();
+            runner.Joined = true;
         }
 
         public void TimeSyncRequest(uint timeMs)
@@ -50,9 +51,15 @@ namespace GameServer
     public class ServerRunner : MonoBehaviour
     {
         public ServerCore Core;
+        public bool Joined;
 
         private void Update()
         {
+            if (Joined)
+            {
+                Joined = false;
+                Core?.Open();
+            }
             Core?.Step();
             Core?.Flush();
         }

@@ -14,6 +14,8 @@ namespace GameServer
 
         public readonly Dictionary<byte, TickInput> Inputs = new Dictionary<byte, TickInput>();
         public readonly Dictionary<byte, PlayerItemState> Players = new Dictionary<byte, PlayerItemState>();
+        public readonly Dictionary<byte, BallItemState> Balls = new Dictionary<byte, BallItemState>();
+        public readonly Dictionary<byte, PickableItemState> Pickables = new Dictionary<byte, PickableItemState>();
         public readonly List<string> Sent = new List<string>();
         public int NextRoundCount;
         public int OpenCount;
@@ -135,12 +137,40 @@ namespace GameServer
                 Players[id] = state;
                 snapshot.PlayersStates[id] = state;
             }
+            snapshot.BallsStates = new Dictionary<byte, BallItemState>(Balls);
+            snapshot.PickabalesStates = new Dictionary<byte, PickableItemState>(Pickables);
             Emit(null, l => l.SendGameState(snapshot));
         }
 
         // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
+        // "Ball <id> <x,y,z>" or "Pickable <id> <x,y,z>" puts one in each snapshot from now on; "-" as the position takes it out.
         public void Send(string line)
         {
+            string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            string kind = words.Length == 3 ? words[0].ToLowerInvariant() : null;
+            if (kind == "ball" || kind == "pickable")
+            {
+                byte id = byte.Parse(words[1]);
+                bool remove = words[2] == "-";
+                Vector3 position = remove ? Vector3.zero : (Vector3)TypedLine.Parse(words[2], typeof(Vector3), this);
+                if (kind == "ball")
+                {
+                    Balls.Remove(id);
+                    if (!remove)
+                    {
+                        Balls[id] = new BallItemState { Position = position, Rotation = Quaternion.identity, LocalScale = Vector3.one };
+                    }
+                }
+                else
+                {
+                    Pickables.Remove(id);
+                    if (!remove)
+                    {
+                        Pickables[id] = new PickableItemState { Position = position, Rotation = Quaternion.identity };
+                    }
+                }
+                return;
+            }
             Emit(line.Trim(), TypedLine.ToCall(line, this));
         }
 
