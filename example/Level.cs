@@ -95,6 +95,7 @@ namespace Example
                 mode.maxScore = 5;
                 mode.gameDuration = 120f;
                 mode.displayPlayerScoreEvent = true;
+                mode.useHoleIndicator = true;
                 modes.Add(mode);
             }
 
@@ -244,6 +245,7 @@ namespace Example
             Parts.Make("Tutorial", canvas.transform, typeof(RectTransform), typeof(CanvasTutorial));
             Parts.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
             Parts.Make("EventSystem", null, typeof(EventSystem));
+            ArenaProps.Build();
 
             Parts.Fill(SceneRoots());
         }

@@ -167,6 +167,10 @@ namespace Example
                         Show(item.name, shown ? string.Format(CultureInfo.InvariantCulture, "at ({0}, {1}, {2})", (int)Mathf.Round(p.x), (int)Mathf.Round(p.y), (int)Mathf.Round(p.z)) : "hidden");
                     }
                 }
+                foreach (KeyValuePair<string, string> prop in ArenaProps.States())
+                {
+                    Show(prop.Key, prop.Value);
+                }
             }
             PlayerPodium[] podium = UnityEngine.Object.FindObjectsOfType<PlayerPodium>();
             if (podium.Length > 0)

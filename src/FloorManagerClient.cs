@@ -53,7 +53,7 @@ public class FloorManagerClient : SingletonMB<FloorManagerClient>, MMEventListen
 
     public void OnMMEvent(DralaLioClientEvent dralaLioEvent)
     {
-        if (dralaLioEvent.EventType == DralaLioEventTypes.GameStartEventClient)
+        if (dralaLioEvent.EventType == DralaLioEventTypes.StartGame)
         {
             Reset();
         }

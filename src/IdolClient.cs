@@ -65,12 +65,12 @@ public class IdolClient : PickableObjectClient, MMEventListener<DralaLioClientEv
     {
         switch (dralaLioEvent.EventType)
         {
-            case DralaLioEventTypes.IdolPicked:
+            case DralaLioEventTypes.OnIdolPickedUp:
                 picked = true;
                 // Resets the cycle so timing starts from the moment of pickup.
                 t = 0;
                 break;
-            case DralaLioEventTypes.IdolPickedOut:
+            case DralaLioEventTypes.OnIdolDroped:
                 picked = false;
                 break;
             case DralaLioEventTypes.MuteMusic:

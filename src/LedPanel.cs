@@ -71,16 +71,21 @@ public class LedPanel : MonoBehaviour
         block.SetVector("Tiling", tiling);
         block.SetFloat("Ratio", ratio);
         myRenderer.SetPropertyBlock(block);
+
+        // The panel's own instance of its LED material, which shows the render texture at the panel's resolution.
+        ledPanelMat = myRenderer.materials[materialIndex];
+        SetLedPanelRes(resolution);
     }
 
     public IEnumerator SetScreenNextFrame()
     {
         yield return null;
+        ResetRenderTexture();
     }
 
     public void ChangeRenderTexture(RenderTexture newRenderTexture)
     {
-
+        ledPanelMat.mainTexture = newRenderTexture;
     }
 
     public void SetCloseResolution()
@@ -90,24 +95,23 @@ public class LedPanel : MonoBehaviour
 
     public void SetLedPanelRes(float res)
     {
-
+        ledPanelMat.SetFloat("Resolution", res);
     }
 
     public void ResetRenderTexture()
     {
-        
+        ChangeRenderTexture(displayRenderTexture);
     }
 
     [ContextMenu("Glitch")]
     public void Glitch()
     {
-        // Stops any running glitch so glitches do not stack; the new routine is not stored in
-        // glitchRoutine.
+        // Stops any running glitch so glitches do not stack.
         if (glitchRoutine != null)
         {
             StopCoroutine(glitchRoutine);
         }
-        StartCoroutine(GlitchCoroutine());
+        glitchRoutine = StartCoroutine(GlitchCoroutine());
     }
 
     IEnumerator GlitchCoroutine()
@@ -116,14 +120,17 @@ public class LedPanel : MonoBehaviour
         // The seed advances once per tick, so each update can look different.
         int seed = Random.Range(0, 1337);
         float t = 0f;
+        ledPanelMat.SetFloat("Glitch", 1f);
         // Runs about glitchDuration / glitchUpdateSpeed ticks, which is 5 with the defaults of 0.5
         // and 0.1.
         while(t < glitchDuration)
         {
+            ledPanelMat.SetFloat("Seed", seed);
             yield return new WaitForSeconds(glitchUpdateSpeed);
             t += glitchUpdateSpeed;
             seed++;
         }
+        ledPanelMat.SetFloat("Glitch", 0f);
     }
     public void Impact()
     {

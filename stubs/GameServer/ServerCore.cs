@@ -14,6 +14,7 @@ namespace GameServer
 
         public readonly Dictionary<byte, TickInput> Inputs = new Dictionary<byte, TickInput>();
         public readonly Dictionary<byte, PlayerItemState> Players = new Dictionary<byte, PlayerItemState>();
+        public readonly Dictionary<byte, PickableItemState> Pickables = new Dictionary<byte, PickableItemState>();
         public readonly List<string> Sent = new List<string>();
         public int NextRoundCount;
         public int OpenCount;
@@ -41,6 +42,7 @@ namespace GameServer
             List<PlayerMatchInfo> infos = MatchInfoHolder.Instance.GetMatchInfo().PlayersInfos;
             OpenCount++;
             Players.Clear();
+            Pickables.Clear();
             Opened = false;
             opening.Clear();
             opening.Add(() => Emit("UpdateState InitLevel", l => l.UpdateState(GameState.InitLevel)));
@@ -135,12 +137,23 @@ namespace GameServer
                 Players[id] = state;
                 snapshot.PlayersStates[id] = state;
             }
+            foreach (KeyValuePair<byte, PickableItemState> pickable in Pickables)
+            {
+                snapshot.PickabalesStates[pickable.Key] = pickable.Value;
+            }
             Emit(null, l => l.SendGameState(snapshot));
         }
 
         // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
+        // "Pickable <id> <x,y,z>" instead puts a pickable (ids 0 to 31: an idol) at that place in the next snapshots.
         public void Send(string line)
         {
+            string[] words = line.Trim().Split(' ');
+            if (words.Length == 3 && words[0] == "Pickable")
+            {
+                Pickables[(byte)TypedLine.Parse(words[1], typeof(byte), this)] = new PickableItemState { Position = (Vector3)TypedLine.Parse(words[2], typeof(Vector3), this), Rotation = Quaternion.identity };
+                return;
+            }
             Emit(line.Trim(), TypedLine.ToCall(line, this));
         }
 

@@ -263,7 +263,7 @@ namespace DralaLio.UI
                     }
                     break;
 
-                case DralaLioEventTypes.Winner:
+                case DralaLioEventTypes.WinnersScreenShown:
 
                     // Expects Objects to be an object[] whose first entry is the winners list; any
                     // other shape throws or passes null.
