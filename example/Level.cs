@@ -95,6 +95,7 @@ namespace Example
                 mode.maxScore = 5;
                 mode.gameDuration = 120f;
                 mode.displayPlayerScoreEvent = true;
+                mode.useHoleIndicator = true;
                 modes.Add(mode);
             }
 
@@ -248,6 +249,7 @@ namespace Example
             Parts.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
             CrowdCameraSound.Scene(manager);
             Parts.Make("EventSystem", null, typeof(EventSystem));
+            ArenaProps.Build();
 
             Parts.Fill(SceneRoots());
         }

@@ -162,6 +162,10 @@ namespace Example
                     }
                 }
                 Match.Print(level, Show);
+                foreach (KeyValuePair<string, string> prop in ArenaProps.States())
+                {
+                    Show(prop.Key, prop.Value);
+                }
             }
             PlayerPodium[] podium = UnityEngine.Object.FindObjectsOfType<PlayerPodium>();
             if (podium.Length > 0)

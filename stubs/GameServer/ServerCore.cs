@@ -43,6 +43,7 @@ namespace GameServer
             List<PlayerMatchInfo> infos = MatchInfoHolder.Instance.GetMatchInfo().PlayersInfos;
             OpenCount++;
             Players.Clear();
+            Pickables.Clear();
             Opened = false;
             opening.Clear();
             opening.Add(() => Emit("UpdateState InitLevel", l => l.UpdateState(GameState.InitLevel)));
