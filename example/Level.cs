@@ -83,6 +83,7 @@ namespace Example
             general.modifiersPrefab = Parts.Make("Modifier", hud.transform, typeof(RectTransform), typeof(ModifierUIPlayer));
             general.scoreBoardPointPrefab = Parts.Make("ScoreBoardPoint", hud.transform, typeof(RectTransform), typeof(ScoreBoardPoint));
             Parts.Fill(hud);
+            PlayerView.Build(general);
 
             List<MultiplayerModeData> modes = new List<MultiplayerModeData>();
             foreach (MultiplayerGameMode kind in new[] { MultiplayerGameMode.Duel, MultiplayerGameMode.Sumo, MultiplayerGameMode.Goalie })

@@ -129,6 +129,8 @@ public class PlayerItemClient : ComponentManagerClient
     {
         transform.position = position;
         playerSkin.Init(Team);
+        PlayerProps.SetupTeamProps();
+        NameCanvas.Show();
 
         Show(true);
         PlayerSoundManager.PlayFirstSpawnSound();

@@ -144,11 +144,16 @@ public class SpeedStateEffects : MonoBehaviour
     }
 
     /// <summary>
-    /// The renderer and mesh filter are fetched lazily because this can run from OnEnable before
-    /// Start has cached them.
+    /// The renderer, mesh filter and game data are fetched lazily because this can run from
+    /// OnEnable before Start has cached them.
     /// </summary>
     private void SetTrailAndWave(int priority)
     {
+        if (gameGeneralData == null)
+        {
+            gameGeneralData = SingletonMB<GameType>.Instance.gameGeneralData;
+        }
+
         if (speedWave != null)
         {
             if (speedWaveRenderer == null)

@@ -127,7 +127,11 @@ namespace GameServer
                 Vector3 velocity = new Vector3(input.Move.x, 0f, input.Move.y) * Speed;
                 state.Position += velocity * TimeData.TickRate;
                 state.Velocity = velocity;
-                state.PlayerState = (byte)(velocity == Vector3.zero ? PlayerState.Standing : PlayerState.Moving);
+                // A state set by a typed line (PlayerLine) stays until it is set back to Standing or Moving.
+                if (state.PlayerState <= (byte)PlayerState.Moving)
+                {
+                    state.PlayerState = (byte)(velocity == Vector3.zero ? PlayerState.Standing : PlayerState.Moving);
+                }
                 if (velocity != Vector3.zero)
                 {
                     state.Rotation = Quaternion.LookRotation(velocity);
@@ -138,9 +142,14 @@ namespace GameServer
             Emit(null, l => l.SendGameState(snapshot));
         }
 
-        // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
+        // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame"; a "player" line
+        // sets what the next snapshots carry for a player instead (PlayerLine).
         public void Send(string line)
         {
+            if (PlayerLine.Apply(line, this))
+            {
+                return;
+            }
             Emit(line.Trim(), TypedLine.ToCall(line, this));
         }
 

@@ -55,19 +55,22 @@ namespace DralaLio.PlayerComponents{
         //set teamprops on or off
         public void TeamPropsSetActive(bool active)
         {
-            // Each activation appends two more entries to teamProps, and deactivation never clears
-            // the list, so repeated toggles keep old renderers in it.
+            // teamProps holds the bands worn: a band already worn comes back null and is not added
+            // again, and removing the bands empties the list.
             if(active){
                 var addedWrist = PropManager.AddPropToArmature(wristBand,body, propHolder, "spine");
                 var addedHead = PropManager.AddPropToArmature(headBand,body, propHolder, "spine");
                 //add to list to update material later
-                teamProps.Add(addedHead);
-                teamProps.Add(addedWrist);
+                if(addedHead != null)
+                    teamProps.Add(addedHead);
+                if(addedWrist != null)
+                    teamProps.Add(addedWrist);
             }
             else
             {
                 PropManager.DeletePart(headBand,propHolder);
                 PropManager.DeletePart(wristBand,propHolder);
+                teamProps.Clear();
             }
         }
 

@@ -21,6 +21,7 @@ namespace DralaLio.PlayerComponents
         public void Init(PlayerItemClient playerItem)
         {
             this.color = playerItem.Player.SetupData.colorPalette.ringColor;
+            Reset();
         }
         public override void ShowRing(bool newTarget = false)
         {

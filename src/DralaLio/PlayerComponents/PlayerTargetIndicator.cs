@@ -56,7 +56,7 @@ namespace DralaLio.PlayerComponents
 
         public void Init(PlayerItemClient playerItem)
         {
-            // Always starts inactive; only LocalPlayerConfirmed turns it on.
+            // Always starts inactive; only OnPlayerSpawned turns it on.
             active = false;
             inTutorial = false;
             // Modes not listed keep the serialized tracking flags and range.
@@ -106,7 +106,7 @@ namespace DralaLio.PlayerComponents
                 case MultiplayerGameMode.Royality:
                     
                     // These modes stay inactive here; Royality is also refused at
-                    // LocalPlayerConfirmed.
+                    // OnPlayerSpawned.
                     active = false;
                     break;
                 case MultiplayerGameMode.ChooseYourColor:
@@ -385,7 +385,7 @@ namespace DralaLio.PlayerComponents
             switch (dralaLioEvent.EventType)
             {
                 
-                    case DralaLioEventTypes.LocalPlayerConfirmed:  //called when client receives player id
+                    case DralaLioEventTypes.OnPlayerSpawned:  //called when a player is spawned
                         // A missing key reads as 0, which also turns the indicator on.
                         var targetIndicatorOptionValue  = PlayerPrefs.GetInt("TargetIndicator");
                         if (SingletonMB<GameType>.Instance.gameModeData.multiplayerGameMode == MultiplayerGameMode.Royality)
@@ -398,8 +398,8 @@ namespace DralaLio.PlayerComponents
                             active = true;
                         }
                         break;
-                    case DralaLioEventTypes.TutorialStep:
-                        // Tutorial steps switch tracking from balls to other players.
+                    case DralaLioEventTypes.TutoFightStart:
+                        // The tutorial fight switches tracking from balls to other players.
                         trackBalls = false;
                         trackOnlyOwnColor = false;
                         trackPlayers = true;
