@@ -130,7 +130,11 @@ namespace GameServer
                 Vector3 velocity = new Vector3(input.Move.x, 0f, input.Move.y) * Speed;
                 state.Position += velocity * TimeData.TickRate;
                 state.Velocity = velocity;
-                state.PlayerState = (byte)(velocity == Vector3.zero ? PlayerState.Standing : PlayerState.Moving);
+                // A state set by a typed line (PlayerLine) stays until it is set back to Standing or Moving.
+                if (state.PlayerState <= (byte)PlayerState.Moving)
+                {
+                    state.PlayerState = (byte)(velocity == Vector3.zero ? PlayerState.Standing : PlayerState.Moving);
+                }
                 if (velocity != Vector3.zero)
                 {
                     state.Rotation = Quaternion.LookRotation(velocity);
@@ -145,8 +149,13 @@ namespace GameServer
 
         // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
         // "Ball <id> <x,y,z>" or "Pickable <id> <x,y,z>" puts one in each snapshot from now on; "-" as the position takes it out.
+        // A "player" line sets what the next snapshots carry for a player instead (PlayerLine).
         public void Send(string line)
         {
+            if (PlayerLine.Apply(line, this))
+            {
+                return;
+            }
             string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             string kind = words.Length == 3 ? words[0].ToLowerInvariant() : null;
             if (kind == "ball" || kind == "pickable")
