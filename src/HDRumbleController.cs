@@ -44,7 +44,7 @@ public class HDRumbleController : MonoBehaviour
     public void Init(PlayerItemClient playerItem)
     {
         _playerItem = playerItem;
-        _playerItem.Property_BallCollision.RemoveEvent(BallCollisionRumble);
+        _playerItem.Property_BallCollision.AddEvent(BallCollisionRumble, this);
         _playerItem.Property_WallCollision.AddEvent(WallCollisionRumble, this);
     }
 
@@ -61,6 +61,7 @@ public class HDRumbleController : MonoBehaviour
         for (int i = 0; i < player.controllers.joystickCount; i++)
         {
             Joystick joystick = player.controllers.Joysticks[i];
+            joystick.SetVibration(0, 1f, 0.1f);
         }
     }
 

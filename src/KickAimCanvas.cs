@@ -63,9 +63,10 @@ public class KickAimCanvas : MonoBehaviour
         AimLeftBound.DOScale(1, .12f).From(.2f).SetUpdate(true).OnComplete(() => { SetActive(false); });
         AimRightBound.DOScale(1, .12f).From(.2f).SetUpdate(true);
         AimIndicator.DOScale(1, .09f).From(0).SetUpdate(true);
-        // Drops any yellow hole tint at once, but hitHole is left as is, so the next UpdateAim
-        // with aimHole true will not tint again until it has seen false.
+        // Drops any yellow hole tint at once, and clears hitHole so the next aim at a hole tints
+        // again.
         aimIndicatorImage.color = color;
+        hitHole = false;
     }
 
     public void UpdateAim(Vector3 hitBallPosition, Vector2 aimDirection, bool aimHole)

@@ -21,10 +21,10 @@ public class SpikeBallSoundManager : BallSoundManager
         // Uses BallItemClient from the root as the component manager, in place of the base lookup.
         componentManager = transform.root.GetComponent<BallItemClient>();
         
-        soundPlayer.LinkEventWithParameter(ballRollingSoundEvent, currentSpeedName, ref currentSpeedId);
-        // Wall impacts are linked to the deploy parameter, not the force parameter used by the
-        // base class.
-        soundPlayer.LinkEventWithParameter(impactWallSoundEvent, isDeployWallCollisionName, ref isDeployWallCollisionId);
+        soundPlayer.LinkEventWithParameter(ballRollingSoundEvent, currentSpeedName, ref currentSpeedId, isDeployName, ref isDeployId);
+        // Wall impacts are linked to the deploy parameter as well as the force parameter used by
+        // the base class.
+        soundPlayer.LinkEventWithParameter(impactWallSoundEvent, isDeployWallCollisionName, ref isDeployWallCollisionId, impactForceWallName, ref impactForceWallId);
         soundPlayer.LinkEventWithParameter(impactBallSoundEvent, impactForceBallName, ref impactForceBallId);
     }
 

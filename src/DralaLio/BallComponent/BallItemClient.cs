@@ -51,6 +51,8 @@ namespace DralaLio.BallComponent
         {
             Id = id;
             Reset(true);
+            // A pooled ball may come back from a ball that burned.
+            UnBurn();
         }
 
         public void Tick()

@@ -218,7 +218,7 @@ namespace DralaLio.UI
         {
             switch (dralaLioEvent.EventType)
             {
-                case DralaLioEventTypes.OnPlayerSpawnAlert:
+                case DralaLioEventTypes.SpawnAlertPlayerEffect:
                     // The event payload is an object[] in the order index, position, rotation,
                     // override flag. A different order or type would make these casts throw.
                     byte playerIndex = (byte) ((object[]) dralaLioEvent.Objects)[0];
@@ -237,21 +237,21 @@ namespace DralaLio.UI
 
                     break;
 
-                case DralaLioEventTypes.SpawnPlayerAlert:
+                case DralaLioEventTypes.SpawnAlertPreEffect:
                     Vector3 pos = (Vector3) ((object[]) dralaLioEvent.Objects)[0];
                     float foot = (float) ((object[]) dralaLioEvent.Objects)[1];
                     bool isOverride = (bool) ((object[]) dralaLioEvent.Objects)[2];
 
                     pos = Camera.main.WorldToScreenPoint(pos);
                     // This alert type is shown only in the two soccer modes. The flag picks a foot
-                    // (false) or head (true) icon.
+                    // (true) or head (false) icon.
                     if (GameType.Instance.gameModeData.multiplayerGameMode == MultiplayerGameMode.GoalFootSoccer)
                     {
-                        SpawnPlayerAlert(false, pos, foot, isOverride);
+                        SpawnPlayerAlert(true, pos, foot, isOverride);
                     }
                     else if (GameType.Instance.gameModeData.multiplayerGameMode == MultiplayerGameMode.GoalHeadSoccer)
                     {
-                        SpawnPlayerAlert(true, pos, foot, isOverride);
+                        SpawnPlayerAlert(false, pos, foot, isOverride);
                     }
 
                     break;
