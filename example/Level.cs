@@ -141,6 +141,7 @@ namespace Example
             Parts.Make("Ring", player.transform, typeof(RectTransform), typeof(Image), typeof(PlayerRing));
             Parts.Make("ModifierCanvas", player.transform, typeof(RectTransform), typeof(Canvas), typeof(PlayerModifierCanvas));
             Parts.Fill(player);
+            Kick.Player(player);
             Parts.Set(player.GetComponent<PlayerProps>(), "TestProp", null);
             player.GetComponentInChildren<PlayerModifierCanvas>(true).modifierIconPrefab.gameObject.AddComponent<Animator>();
             BoneTracker shieldTracker = player.GetComponent<PlayerFXManager>().shield.AddComponent<BoneTracker>();
@@ -152,6 +153,7 @@ namespace Example
                 GameObject ball = Parts.Prefab(type + "Client", typeof(BallItemClient));
                 Parts.Make("Model", ball.transform, typeof(MeshRenderer));
                 ball.GetComponent<BallItemClient>().model = ball.transform.GetChild(0).gameObject;
+                Kick.Ball(ball, type);
                 Parts.Fill(ball);
                 Addressables.Register(type + "Client", ball);
             }
@@ -161,6 +163,7 @@ namespace Example
             Addressables.Register("crowdPrefab", spectator);
 
             GameObject alert = Parts.Prefab("SpawnAlert", typeof(RectTransform), typeof(PlayerSpawnAlert));
+            alert.GetComponent<PlayerSpawnAlert>().background = Parts.Make("Background", alert.transform, typeof(RectTransform), typeof(Image));
             Parts.Fill(alert);
             Addressables.Register("spawnAlert", alert);
 
@@ -244,6 +247,7 @@ namespace Example
             Parts.Make("Tutorial", canvas.transform, typeof(RectTransform), typeof(CanvasTutorial));
             Parts.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
             Parts.Make("EventSystem", null, typeof(EventSystem));
+            Kick.Arena(manager);
 
             Parts.Fill(SceneRoots());
         }

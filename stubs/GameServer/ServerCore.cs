@@ -14,6 +14,7 @@ namespace GameServer
 
         public readonly Dictionary<byte, TickInput> Inputs = new Dictionary<byte, TickInput>();
         public readonly Dictionary<byte, PlayerItemState> Players = new Dictionary<byte, PlayerItemState>();
+        public readonly Dictionary<byte, BallItemState> Balls = new Dictionary<byte, BallItemState>();
         public readonly List<string> Sent = new List<string>();
         public int NextRoundCount;
         public int OpenCount;
@@ -41,6 +42,7 @@ namespace GameServer
             List<PlayerMatchInfo> infos = MatchInfoHolder.Instance.GetMatchInfo().PlayersInfos;
             OpenCount++;
             Players.Clear();
+            Balls.Clear();
             Opened = false;
             opening.Clear();
             opening.Add(() => Emit("UpdateState InitLevel", l => l.UpdateState(GameState.InitLevel)));
@@ -135,12 +137,20 @@ namespace GameServer
                 Players[id] = state;
                 snapshot.PlayersStates[id] = state;
             }
+            foreach (KeyValuePair<byte, BallItemState> ball in Balls)
+            {
+                snapshot.BallsStates[ball.Key] = ball.Value;
+            }
             Emit(null, l => l.SendGameState(snapshot));
         }
 
         // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
         public void Send(string line)
         {
+            if (BallLines.Run(line, this))
+            {
+                return;
+            }
             Emit(line.Trim(), TypedLine.ToCall(line, this));
         }
 
