@@ -144,6 +144,7 @@ namespace Example
             Parts.Make("Ring", player.transform, typeof(RectTransform), typeof(Image), typeof(PlayerRing));
             Parts.Make("ModifierCanvas", player.transform, typeof(RectTransform), typeof(Canvas), typeof(PlayerModifierCanvas));
             Parts.Fill(player);
+            Kick.Player(player);
             Parts.Set(player.GetComponent<PlayerProps>(), "TestProp", null);
             player.GetComponentInChildren<PlayerModifierCanvas>(true).modifierIconPrefab.gameObject.AddComponent<Animator>();
             BoneTracker shieldTracker = player.GetComponent<PlayerFXManager>().shield.AddComponent<BoneTracker>();
@@ -155,7 +156,7 @@ namespace Example
                 GameObject ball = Parts.Prefab(type + "Client", typeof(BallItemClient));
                 Parts.Make("Model", ball.transform, typeof(MeshRenderer));
                 ball.GetComponent<BallItemClient>().model = ball.transform.GetChild(0).gameObject;
-                Parts.Make("Ring", ball.transform, typeof(RectTransform), typeof(Image), typeof(BallRing));
+                Kick.Ball(ball, type);
                 Parts.Fill(ball);
                 Addressables.Register(type + "Client", ball);
             }
@@ -166,6 +167,7 @@ namespace Example
             CrowdCameraSound.Prefabs();
 
             GameObject alert = Parts.Prefab("SpawnAlert", typeof(RectTransform), typeof(PlayerSpawnAlert));
+            alert.GetComponent<PlayerSpawnAlert>().background = Parts.Make("Background", alert.transform, typeof(RectTransform), typeof(Image));
             Parts.Fill(alert);
             Addressables.Register("spawnAlert", alert);
 
@@ -251,6 +253,7 @@ namespace Example
             CrowdCameraSound.Scene(manager);
             Parts.Make("EventSystem", null, typeof(EventSystem));
             ArenaProps.Build();
+            Kick.Arena(manager);
 
             Parts.Fill(SceneRoots());
         }

@@ -44,6 +44,7 @@ namespace GameServer
             OpenCount++;
             Players.Clear();
             Pickables.Clear();
+            Balls.Clear();
             Opened = false;
             opening.Clear();
             opening.Add(() => Emit("UpdateState InitLevel", l => l.UpdateState(GameState.InitLevel)));
@@ -148,36 +149,22 @@ namespace GameServer
         }
 
         // Sends a listener event typed as a line, e.g. "DralaLioEvent_AddScore 1 2" or "UpdateState StartGame".
-        // "Ball <id> <x,y,z>" or "Pickable <id> <x,y,z>" puts one in each snapshot from now on; "-" as the position takes it out.
-        // A "player" line sets what the next snapshots carry for a player instead (PlayerLine).
+        // "Pickable <id> <x,y,z>" puts one in each snapshot from now on; "-" as the position takes it out. "ball" and "kick"
+        // lines (BallLines) and "player" lines (PlayerLine) set what the next snapshots carry instead.
         public void Send(string line)
         {
-            if (PlayerLine.Apply(line, this))
+            if (PlayerLine.Apply(line, this) || BallLines.Run(line, this))
             {
                 return;
             }
             string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            string kind = words.Length == 3 ? words[0].ToLowerInvariant() : null;
-            if (kind == "ball" || kind == "pickable")
+            if (words.Length == 3 && words[0].ToLowerInvariant() == "pickable")
             {
                 byte id = byte.Parse(words[1]);
-                bool remove = words[2] == "-";
-                Vector3 position = remove ? Vector3.zero : (Vector3)TypedLine.Parse(words[2], typeof(Vector3), this);
-                if (kind == "ball")
+                Pickables.Remove(id);
+                if (words[2] != "-")
                 {
-                    Balls.Remove(id);
-                    if (!remove)
-                    {
-                        Balls[id] = new BallItemState { Position = position, Rotation = Quaternion.identity, LocalScale = Vector3.one };
-                    }
-                }
-                else
-                {
-                    Pickables.Remove(id);
-                    if (!remove)
-                    {
-                        Pickables[id] = new PickableItemState { Position = position, Rotation = Quaternion.identity };
-                    }
+                    Pickables[id] = new PickableItemState { Position = (Vector3)TypedLine.Parse(words[2], typeof(Vector3), this), Rotation = Quaternion.identity };
                 }
                 return;
             }
