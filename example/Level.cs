@@ -128,6 +128,7 @@ namespace Example
                 players.Add(new PlayerMatchInfo { PlayerId = (byte)i, InputId = i, Name = "Player " + (i + 1) });
             }
             lobby.AddComponent<MatchInfoHolder>().SetMatchInfo(Arena, LoadingSceneMode.Single, players, 0);
+            ScoreRules.Lobby(BuildArena);
         }
 
         // The player and ball prefabs, the crowd member and the HUD pieces the code loads through Addressables.
@@ -253,6 +254,7 @@ namespace Example
             ArenaProps.Build();
 
             Parts.Fill(SceneRoots());
+            ScoreRules.Arena();
         }
 
         // The scoreboard with its panels and mode vote; the LED screen's copy mirrors it and ends the vote.

@@ -11,6 +11,7 @@ namespace Example
         public static int Main(string[] args)
         {
             bool online = Array.IndexOf(args, "--online") >= 0;
+            ScoreRules.StartInHotPotato = Array.IndexOf(args, "--hotpotato") >= 0;
             UnityEngine.Debug.Quiet = true;
             Session session = new Session(Console.Out, online);
             Console.WriteLine((online ? "Online" : "Offline") + " level. " + Session.Help);

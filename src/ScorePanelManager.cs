@@ -146,6 +146,7 @@ public class ScorePanelManager : SingletonMB<ScorePanelManager>, MMEventListener
             panelWithCrown.MyPlayerToken.LoseCrown();
             DralaLioClientEvent.Trigger(DralaLioEventTypes.LoseCrown, panelWithCrown.playerId);
         }
+        panelWithCrown = panel;
         
         yield return new WaitForSeconds(delayBetweenPoint);
 
@@ -235,7 +236,7 @@ public class ScorePanelManager : SingletonMB<ScorePanelManager>, MMEventListener
     }
     
     /// <summary>
-    /// Not forwarded to the LED copy; each enabled manager gets the ShowScoreBoard event itself
+    /// Not forwarded to the LED copy; each enabled manager gets the ScoreCalculated event itself
     /// through OnMMEvent.
     /// </summary>
     public void ShowScoreBoard()
@@ -383,7 +384,7 @@ public class ScorePanelManager : SingletonMB<ScorePanelManager>, MMEventListener
     
     public void OnMMEvent(DralaLioClientEvent dralaLioEvent)
     {
-        if (dralaLioEvent.EventType == DralaLioEventTypes.ShowScoreBoard)
+        if (dralaLioEvent.EventType == DralaLioEventTypes.ScoreCalculated)
         {
             ShowScoreBoard();
         }

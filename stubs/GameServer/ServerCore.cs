@@ -17,6 +17,8 @@ namespace GameServer
         public readonly Dictionary<byte, BallItemState> Balls = new Dictionary<byte, BallItemState>();
         public readonly Dictionary<byte, PickableItemState> Pickables = new Dictionary<byte, PickableItemState>();
         public readonly List<string> Sent = new List<string>();
+        // The match totals, sent as they are (this very object) with SteamLoad; a round's points are added to them.
+        public readonly Dictionary<byte, int> Scores = new Dictionary<byte, int>();
         public int NextRoundCount;
         public int OpenCount;
         public bool Opened;
@@ -36,7 +38,7 @@ namespace GameServer
 
         public uint ClockMs => (uint)Math.Round(Time.realtimeSinceStartup * 1000.0);
 
-        // Starts the opening: InitLevel now, then one step every OpeningStepMs: the scores so far (all 0), SpawnClientPlayers,
+        // Starts the opening: InitLevel now, then one step every OpeningStepMs: the scores so far, SpawnClientPlayers,
         // the players spawned, then OpeningEnd.
         public void Open()
         {
@@ -49,9 +51,8 @@ namespace GameServer
             opening.Add(() => Emit("UpdateState InitLevel", l => l.UpdateState(GameState.InitLevel)));
             opening.Add(() =>
             {
-                Dictionary<byte, int> scores = new Dictionary<byte, int>();
-                infos.ForEach(p => scores[p.PlayerId] = 0);
-                Emit("UpdateScore SteamLoad", l => l.UpdateScore(scores, UpdateScoreEventType.SteamLoad));
+                infos.ForEach(p => Scores.TryAdd(p.PlayerId, 0));
+                Emit("UpdateScore SteamLoad", l => l.UpdateScore(Scores, UpdateScoreEventType.SteamLoad));
             });
             opening.Add(() => Emit("UpdateState SpawnClientPlayers", l => l.UpdateState(GameState.SpawnClientPlayers)));
             opening.Add(() =>
@@ -182,6 +183,15 @@ namespace GameServer
                 return;
             }
             Emit(line.Trim(), TypedLine.ToCall(line, this));
+        }
+
+        // A round's points (UpdateScore RoundCalcul) go into the totals before they are sent.
+        internal void AddRound(Dictionary<byte, int> points)
+        {
+            foreach (KeyValuePair<byte, int> p in points)
+            {
+                Scores[p.Key] = (Scores.TryGetValue(p.Key, out int total) ? total : 0) + p.Value;
+            }
         }
 
         internal PlayerMatchInfo FindPlayer(byte id)

@@ -45,6 +45,10 @@ namespace GameServer
                     throw new FormatException("Usage: " + usage + " (" + parameters[i].Name + ": " + e.Message + ")");
                 }
             }
+            if (method.Name == nameof(IServiceGameListenerClient.UpdateScore) && (UpdateScoreEventType)args[1] == UpdateScoreEventType.RoundCalcul)
+            {
+                server.AddRound((Dictionary<byte, int>)args[0]);
+            }
             return listener =>
             {
                 try

@@ -86,6 +86,7 @@ namespace DralaLio.SpecialRules
 
         void StartTimerSound()
         {
+            FxManagerClient.Instance.PlayTimer(timerSoundEvent);
         }
         
         /// <summary>

@@ -145,18 +145,18 @@ namespace DralaLio.SpecialRules
         {
             switch (dralaLioEvent.EventType)
             {
-                case DralaLioEventTypes.StartMatch:
+                case DralaLioEventTypes.StartGame:
                     CallOnStart();
                     break;
-                case DralaLioEventTypes.OnSpawnCompleted:
+                case DralaLioEventTypes.InitLevel:
                     CallOnSpawnCompleted();
                     break;
-                // A player's first spawn maps to OnPlayerActivated. Tick callbacks are not driven
+                // A player's spawn maps to OnPlayerActivated. Tick callbacks are not driven
                 // by events here.
-                case DralaLioEventTypes.OnPlayerSpawnedFirstTime:
+                case DralaLioEventTypes.OnPlayerSpawned:
                     CallOnPlayerActiated();
                     break;
-                case DralaLioEventTypes.OnTimeOut:
+                case DralaLioEventTypes.TimerEnded:
                     CallOnTimeOut();
                     break;
                 case DralaLioEventTypes.MatchOver:

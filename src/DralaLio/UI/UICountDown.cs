@@ -138,7 +138,7 @@ namespace DralaLio.UI
 
             if (endcondition)
             {
-                DralaLioEvent.Trigger(DralaLioEventTypes.TimerEnded);
+                DralaLioClientEvent.Trigger(DralaLioEventTypes.TimerEnded);
             }
             else
             {
