@@ -11,18 +11,13 @@ namespace Example
         // Set before the level is built (`--hotpotato`): the match starts in the hot potato mode.
         public static bool StartInHotPotato;
 
-        // After the lobby: the hot potato mode (BlackWhite, with its client rules) is the last mode; its lightning,
-        // static zap and ghost prefabs are the general data's; each mode's name is also a scene the vote can load.
+        // After the lobby: the hot potato mode (BlackWhite, with its client rules) is the last mode; its lightning and
+        // static zap prefabs are the general data's; each mode's name is also a scene the vote can load.
         public static void Lobby(Action buildArena)
         {
             GameGeneralData general = GameType.Instance.gameGeneralData;
             general.lightningStrike = Parts.Prefab("LightningStrike", typeof(LightningFollow));
             general.staticZap = Parts.Prefab("StaticZap", typeof(StaticZap));
-            if (GameDataLoader.Instance.jinxClient == null)
-            {
-                GameDataLoader.Instance.jinxClient = Parts.Prefab("JinxGhost", typeof(JinxGhostClient), typeof(SoundPlayer));
-                Parts.Fill(GameDataLoader.Instance.jinxClient);
-            }
 
             MultiplayerModeData mode = ScriptableObject.CreateInstance<MultiplayerModeData>();
             mode.name = mode.displayName = MultiplayerGameMode.BlackWhite.ToString();

@@ -193,17 +193,7 @@ public class ScoreRulesTests : EngineTest
         Assert.True(Played("play event:/HotPotatoSpecialRules_Client/strikeSoundEvent"));
 
         // The server puts the ghost pickable (type JinxGhost, id 64) in its snapshots before it shows it.
-        for (int i = 0; i < 10; i++)
-        {
-            GameSnapshot snapshot = new GameSnapshot { TickId = session.Server.TickId };
-            foreach (KeyValuePair<byte, PlayerItemState> p in session.Server.Players)
-            {
-                snapshot.PlayersStates[p.Key] = p.Value;
-            }
-            snapshot.PickabalesStates[64] = new PickableItemState { Position = new Vector3(0f, 1f, 0f), Rotation = Quaternion.identity };
-            level.Listener.SendGameState(snapshot);
-            Run(1);
-        }
+        Run(10, "server Pickable 64 0,1,0");
         Run(2, "server HotPotato_ShowGhost 0");
         JinxGhostClient ghost = Object.FindObjectOfType<JinxGhostClient>();
         Assert.True(ghost.model.activeSelf);
