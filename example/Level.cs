@@ -49,7 +49,7 @@ namespace Example
             Engine.Reset();
             Engine.RegisterScene(Arena, BuildArena);
             Engine.RegisterScene(Podium, BuildPodium);
-            Engine.RegisterScene(MainMenu, () => Parts.Make("MainMenu", null));
+            Engine.RegisterScene(MainMenu, End.BuildMainMenu);
             Prefabs();
 
             GameObject lobby = Parts.Make("Lobby", null);
@@ -286,6 +286,7 @@ namespace Example
             Parts.Make("EventSystem", null, typeof(EventSystem));
             Parts.Make("Sound", null, typeof(SoundManagerDralaLio), typeof(SoundPlayer));
             Parts.Fill(SceneRoots());
+            End.Podium(script);
         }
 
         private static GameObject[] SceneRoots()

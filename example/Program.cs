@@ -11,8 +11,13 @@ namespace Example
         public static int Main(string[] args)
         {
             bool online = Array.IndexOf(args, "--online") >= 0;
+            bool podium = Array.IndexOf(args, "--podium") >= 0;
             UnityEngine.Debug.Quiet = true;
-            Session session = new Session(Console.Out, online);
+            Session session = new Session(Console.Out, online, podium ? 3 : 2);
+            if (podium)
+            {
+                End.StartOnPodium(args);
+            }
             Console.WriteLine((online ? "Online" : "Offline") + " level. " + Session.Help);
 
             BlockingCollection<string> lines = new BlockingCollection<string>();

@@ -27,7 +27,7 @@ namespace Example
         private readonly Dictionary<TextMeshProUGUI, string> texts = new Dictionary<TextMeshProUGUI, string>();
         private readonly HashSet<string> thrown = new HashSet<string>();
 
-        public const string Help = "Type: <player> move <x> <y> | <player> kick|roll|third|a|b | pause | server <ListenerEvent> <args...> | quit";
+        public const string Help = "Type: <player> move <x> <y> | <player> kick|roll|third|a|b | pause | click <button> | server <ListenerEvent> <args...> | quit";
 
         // Builds the level (offline: two local players and the in-process server; online: player 1 local, the others remote).
         public Session(TextWriter output, bool online = false, int players = 2)
@@ -78,6 +78,10 @@ namespace Example
                 else if (words[0] == "pause")
                 {
                     Tap(0, "Pause");
+                }
+                else if (words[0] == "click" && words.Length == 2)
+                {
+                    End.Click(words[1]);
                 }
                 else if (words[0] == "server")
                 {
@@ -181,6 +185,7 @@ namespace Example
                     output.WriteLine("text " + (text.transform.parent ? text.transform.parent.name + "/" : "") + text.name + ": \"" + text.text + "\"");
                 }
             }
+            End.Print(Show);
             for (; sounds < RuntimeManager.Played.Count; sounds++)
             {
                 output.WriteLine("sound: " + RuntimeManager.Played[sounds]);

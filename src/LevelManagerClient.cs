@@ -858,7 +858,11 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     {
         scorePanelManager.UpdateScore(scores, updateScoreEventType);
         if (updateScoreEventType == UpdateScoreEventType.EndRound)
+        {
             globalScores = scores;
+            // The podium places the players by these totals, first place first.
+            MatchInfoHolder.Instance.FinalOrder = scores.OrderByDescending(s => s.Value).Select(s => s.Key).ToArray();
+        }
     }
     public void ShowVoteEvent(int[] modesIds)
     {

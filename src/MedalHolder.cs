@@ -31,8 +31,8 @@ public class MedalHolder : MonoBehaviour
     }
 
     /// <summary>
-    /// result holds one digit per round, e.g. "021" reveals gold, then bronze, then silver. It
-    /// needs at least three characters or Substring throws.
+    /// result holds one digit per difficulty reached (Easy, Medium, Bozo), e.g. "021" reveals gold,
+    /// then bronze, then silver; a shorter result reveals only its own slots.
     /// </summary>
     public IEnumerator ShowMedals()
     {
@@ -48,7 +48,7 @@ public class MedalHolder : MonoBehaviour
             }
         }
 
-        if (int.TryParse(result.Substring(1, 1), out rank))
+        if (result.Length > 1 && int.TryParse(result.Substring(1, 1), out rank))
         {
             yield return new WaitForSeconds(delayBetweenMedals);
             if (rank < 3)
@@ -62,7 +62,7 @@ public class MedalHolder : MonoBehaviour
             }
         }
 
-        if (int.TryParse(result.Substring(2, 1), out rank))
+        if (result.Length > 2 && int.TryParse(result.Substring(2, 1), out rank))
         {
             yield return new WaitForSeconds(delayBetweenMedals);
             if (rank < 3)

@@ -79,8 +79,7 @@ using UnityEngine;
         }
         
         /// <summary>
-        /// The playing check stops the looping sound from being stacked. The event handler starts
-        /// it without that check.
+        /// The playing check stops the looping sound from being stacked.
         /// </summary>
         protected void PlayContiniousBurnSound()
         {
@@ -119,7 +118,7 @@ using UnityEngine;
         {
             if (dralaLioEvent.EventType == DralaLioEventTypes.InitiateGroundBurn)
             {
-                soundPlayer.PlayContiniousSound(burningBallSoundEvent);
+                StartBurnPlayer();
             }
         }
     }

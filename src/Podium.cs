@@ -106,9 +106,9 @@ public class Podium : SingletonMB<Podium>
             for (int i = 0; i < colors.Length; i++)
             {
                 colors[i] = orderedPlayers[i].colorPalette.idolFill;
-                confettiManager.SetConfettiColors(colors);
-                confettiManager.playConfettiSequence(colors.Length);
             }
+            confettiManager.SetConfettiColors(colors);
+            confettiManager.playConfettiSequence(colors.Length);
         }
         
         if (SingletonMB<GameType>.Instance.singlePlayer)

@@ -49,11 +49,11 @@ namespace DralaLio.UI
 
         public void Awake()
         {
-            // A duplicate only destroys itself, and the rest of Awake still runs on it before the
-            // destroy takes effect.
+            // A duplicate only destroys itself.
             if (Instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
             else
             {
