@@ -160,7 +160,8 @@ namespace Example
             {
                 PostCardManager manager = GetComponentInChildren<PostCardManager>();
                 manager.ShowCard(GameType.Instance.singlePlayer);
-                manager.UpdatePostCard(GameModeInventory.Instance.MultiplayerModes.Cast<GameModeData>().ToList());
+                // The carousel holds three cards: the menu shows the first three modes.
+                manager.UpdatePostCard(GameModeInventory.Instance.MultiplayerModes.Cast<GameModeData>().Take(3).ToList());
                 manager.GetCurrentPostCard().SetModeSettings();
             }
 
