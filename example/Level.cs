@@ -125,6 +125,7 @@ namespace Example
                 players.Add(new PlayerMatchInfo { PlayerId = (byte)i, InputId = i, Name = "Player " + (i + 1) });
             }
             lobby.AddComponent<MatchInfoHolder>().SetMatchInfo(Arena, LoadingSceneMode.Single, players, 0);
+            Hud.Prefabs(general, Engine.PrefabRoot.Find("Player").gameObject, modes[0]);
         }
 
         // The player and ball prefabs, the crowd member and the HUD pieces the code loads through Addressables.
@@ -246,6 +247,7 @@ namespace Example
             Parts.Make("EventSystem", null, typeof(EventSystem));
 
             Parts.Fill(SceneRoots());
+            Hud.Arena(uiManager);
         }
 
         // The scoreboard with its panels and mode vote; the LED screen's copy mirrors it and ends the vote.

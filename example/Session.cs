@@ -168,6 +168,7 @@ namespace Example
                     }
                 }
             }
+            Hud.Print(Show);
             PlayerPodium[] podium = UnityEngine.Object.FindObjectsOfType<PlayerPodium>();
             if (podium.Length > 0)
             {

@@ -583,6 +583,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         DeactivatePlayerName();
 
         DralaLioClientEvent.Trigger(DralaLioEventTypes.ShowHUD);
+        DralaLioClientEvent.Trigger(DralaLioEventTypes.StartingCountdownBegin);
 
         crowdManager?.AssignFavourites(PlayersItem);
     }
@@ -1207,6 +1208,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     public void LedPanel_GoldenGoal()
     {
         LedScreenManager.Instance.PlayGoldenGoal();
+        DralaLioClientEvent.Trigger(DralaLioEventTypes.AttackGoldenGoal);
     }
 
     public void LedPanel_RainbowBall()

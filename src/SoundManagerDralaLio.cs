@@ -15,6 +15,9 @@ public class SoundManagerDralaLio : SingletonMB<SoundManagerDralaLio>
         {
             soundPlayer = GetComponent<SoundPlayer>();
         }
+        // The pause menu keeps its mute toggles in PlayerPrefs (2 = muted); they hold from the start.
+        MuteMusic(PlayerPrefs.GetInt("MusicEnable") == 2);
+        soundPlayer.mute = PlayerPrefs.GetInt("SFXEnable") == 2;
     }
 
     public void MuteMusic(bool mute)

@@ -254,7 +254,7 @@ namespace DralaLio.UI
             
             AddPlayerIcons(setup);
 
-            scoreText.color = setup.colorPalette.UiHighlight;
+            scoreText.color = colorText = setup.colorPalette.UiHighlight;
             
             IdolCounter = 0;
 
@@ -392,9 +392,7 @@ namespace DralaLio.UI
             if (modularIcon != null)
             {
                 modularIcon.ChangeFace(koIcon);
-                // The kill sequence is played on the prefab asset, while the face is changed on
-                // the spawned instance.
-                modularIconPrefab.PlayOnKillSequence();
+                modularIcon.PlayOnKillSequence();
                 PlayOnGettingKilledSequence();
             }
         }
@@ -659,7 +657,7 @@ namespace DralaLio.UI
                     break;
                 case DralaLioEventTypes.EndMatch:
                     break;
-                case DralaLioEventTypes.PlayerDied:
+                case DralaLioEventTypes.PlayerStun:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         PlayOnGettingHitSequence();
@@ -667,7 +665,7 @@ namespace DralaLio.UI
                     }
 
                     break;
-                case DralaLioEventTypes.PlayerDiedFull:
+                case DralaLioEventTypes.OnPlayerEliminated:
                     if (((dralaLioEvent.Objects as object[])[0] as PlayerItemClient).Id == playerId)
                     {
                         // A running jinx pulse is stopped and the scale and colour it animates are
@@ -686,7 +684,7 @@ namespace DralaLio.UI
                     break;
                 case DralaLioEventTypes.Attack:
                     break;
-                case DralaLioEventTypes.PlayerGettingPoints:
+                case DralaLioEventTypes.PlayerScored:
 
                     var playerItem = ((dralaLioEvent.Objects as object[])[0] as PlayerItemClient);
                     var player = playerItem.Player;
@@ -760,14 +758,14 @@ namespace DralaLio.UI
                     }
 
                     break;
-                case DralaLioEventTypes.PlayerGettingCrown:
+                case DralaLioEventTypes.LoseCrown:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         onLoseCrownSequencer.Play();
                     }
 
                     break;
-                case DralaLioEventTypes.PlayerGettingRevealedCrown:
+                case DralaLioEventTypes.GainCrown:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         onRevealCrownSequencer.Play();
@@ -781,7 +779,7 @@ namespace DralaLio.UI
                     }
 
                     break;
-                case DralaLioEventTypes.TutoKickCompleted:
+                case DralaLioEventTypes.TutoKickValidated:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         ValidateKickTuto();
@@ -789,7 +787,7 @@ namespace DralaLio.UI
                     }
 
                     break;
-                case DralaLioEventTypes.TutoRollCompleted:
+                case DralaLioEventTypes.TutoRollValidated:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         ValidateRollTuto();
@@ -799,7 +797,7 @@ namespace DralaLio.UI
                     break;
                 case DralaLioEventTypes.PlayerGettingHitCompassItem:
                     break;
-                case DralaLioEventTypes.PlayerLooseItem:
+                case DralaLioEventTypes.OnIdolDroped:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         hasIdol = false;
@@ -819,7 +817,7 @@ namespace DralaLio.UI
                     }
 
                     break;
-                case DralaLioEventTypes.PlayerGettingIdol:
+                case DralaLioEventTypes.OnIdolPickedUp:
                     if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
                     {
                         hasIdol = true;
@@ -930,7 +928,7 @@ namespace DralaLio.UI
         {
             switch (dralaLioEvent.ModifierEventType)
             {
-                case DralaLioModifierEventTypes.ModifierReceived:
+                case DralaLioModifierEventTypes.ModifierAdded:
                     // Modifier payloads hold the ModifierData in slot 0 and the player id as a
                     // byte in slot 1.
                     var modifierType1 = (ModifierData) ((object[]) dralaLioEvent.Objects)[0];

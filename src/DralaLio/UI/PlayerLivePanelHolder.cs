@@ -8,12 +8,12 @@ namespace DralaLio.UI {
 		public Vector3[] pos;
 
 		/// <summary>
-		/// Only BackToLobby repositions the panel, so the player count is read fresh each time the
-		/// lobby returns.
+		/// Only InitLevel repositions the panel, so the player count is read fresh each time the
+		/// level spawns its players.
 		/// </summary>
 		public virtual void OnMMEvent(DralaLioClientEvent tdEvent )
 		{
-			if( tdEvent.EventType == DralaLioEventTypes.BackToLobby) {
+			if( tdEvent.EventType == DralaLioEventTypes.InitLevel) {
 				Initialise();
 			}
 		}

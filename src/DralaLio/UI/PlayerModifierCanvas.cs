@@ -200,7 +200,7 @@ namespace DralaLio.UI{
 
         public void Add(EventDataType eventDataType)
         {
-            
+            Add(eventDataType.ToString());
         }
 
 

@@ -46,7 +46,7 @@ namespace DralaLio.UI
         {
             switch (dralaLioEvent.EventType)
             {
-                case DralaLioEventTypes.GameSetup:
+                case DralaLioEventTypes.InitLevel:
                     if (SingletonMB<GameType>.Instance.gameModeData.EndConditionHas(EndCondition.TimeRunsOut))
                     {
                         duration = SingletonMB<GameType>.Instance.gameModeData.gameDuration;
@@ -55,12 +55,12 @@ namespace DralaLio.UI
                     else
                     {
                         // Deactivating fires OnDisable, which stops listening, so this instance
-                        // will not receive GameStart afterwards.
+                        // will not receive StartGame afterwards.
                         gameObject.SetActive(false);
                     }
                     break;
 
-                case DralaLioEventTypes.GameStart:
+                case DralaLioEventTypes.StartGame:
                     if (SingletonMB<GameType>.Instance.gameModeData.EndConditionHas(EndCondition.TimeRunsOut))
                     {
                         StartCountDown();
