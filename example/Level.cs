@@ -129,6 +129,7 @@ namespace Example
             }
             lobby.AddComponent<MatchInfoHolder>().SetMatchInfo(Arena, LoadingSceneMode.Single, players, 0);
             ScoreRules.Lobby(BuildArena);
+            Hud.Prefabs(general, Engine.PrefabRoot.Find("Player").gameObject, modes[0]);
         }
 
         // The player and ball prefabs, the crowd member and the HUD pieces the code loads through Addressables.
@@ -258,6 +259,7 @@ namespace Example
 
             Parts.Fill(SceneRoots());
             ScoreRules.Arena();
+            Hud.Arena(uiManager);
         }
 
         // The scoreboard with its panels and mode vote; the LED screen's copy mirrors it and ends the vote.

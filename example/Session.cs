@@ -171,6 +171,7 @@ namespace Example
                     Show(prop.Key, prop.Value);
                 }
             }
+            Hud.Print(Show);
             PlayerPodium[] podium = UnityEngine.Object.FindObjectsOfType<PlayerPodium>();
             if (podium.Length > 0)
             {

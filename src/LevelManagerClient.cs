@@ -587,6 +587,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         DeactivatePlayerName();
 
         DralaLioClientEvent.Trigger(DralaLioEventTypes.ShowHUD);
+        DralaLioClientEvent.Trigger(DralaLioEventTypes.StartingCountdownBegin);
 
         crowdManager?.AssignFavourites(PlayersItem);
     }
@@ -1215,6 +1216,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     public void LedPanel_GoldenGoal()
     {
         LedScreenManager.Instance.PlayGoldenGoal();
+        DralaLioClientEvent.Trigger(DralaLioEventTypes.AttackGoldenGoal);
     }
 
     public void LedPanel_RainbowBall()
