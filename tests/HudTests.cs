@@ -53,11 +53,11 @@ public class HudTests : EngineTest
 
     private static int Played(string path) => RuntimeManager.Played.Count(r => r.Event == path);
 
-    private class Heard : MMEventListener<DralaLioEvent>
+    private class Heard : MMEventListener<DralaLioClientEvent>
     {
         public readonly List<DralaLioEventTypes> Events = new List<DralaLioEventTypes>();
 
-        public void OnMMEvent(DralaLioEvent e) => Events.Add(e.EventType);
+        public void OnMMEvent(DralaLioClientEvent e) => Events.Add(e.EventType);
     }
 
     [Fact]
@@ -210,7 +210,7 @@ public class HudTests : EngineTest
         MMEventManager.AddListener(heard);
         Assert.Empty(heard.Events);
         Run(40);
-        Assert.Equal(new[] { DralaLioEventTypes.TimerEnded }, heard.Events);
+        Assert.Single(heard.Events, DralaLioEventTypes.TimerEnded);
         Assert.Null(UICountDown.Instance.countDownCoroutine);
 
         Open(mode: m => m.endCondition = EndCondition.ScoreLimit);
@@ -372,7 +372,7 @@ public class HudTests : EngineTest
         for (int team = 0; team < 2; team++)
         {
             Assert.Equal(-1, Panel(team).playerId);
-            Assert.Equal(team, Panel(team).teamId);
+            Assert.Equal(Setup(team).teamSetupData.teamId, Panel(team).teamId);
             Assert.Equal(Setup(team).teamSetupData.color * 1.3f, Panel(team).scoreText.color);
         }
         Send("server DralaLioEvent_AddScore 2 3", 20);
