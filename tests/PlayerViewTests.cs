@@ -107,13 +107,15 @@ public class PlayerViewTests : EngineTest
         Assert.True(animator.GetBool("Retracted"));
         Assert.False(animator.GetBool("Standing"));
 
-        Type(session, "server player 0 PlayerState=Kick KickState=Locked");
+        session.Run("server kick 0 Locked");
+        Type(session, "server player 0 PlayerState=Kick");
         Assert.True(animator.GetBool("Kick"));
         Assert.False(animator.GetBool("Retracted"));
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("TestSimpleRig|Kick"));
         Assert.Equal(0.005f, animator.GetFloat("KickAimSpeed"));
 
-        Type(session, "server player 0 PlayerState=Freeze KickState=Available");
+        session.Run("server kick 0 Available");
+        Type(session, "server player 0 PlayerState=Freeze");
         Type(session, "1 move 0 1");
         Assert.True(animator.GetBool("Stun"));
         Assert.False(animator.GetBool("Kick"));

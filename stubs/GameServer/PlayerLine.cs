@@ -7,7 +7,7 @@ namespace GameServer
 {
     public static class PlayerLine
     {
-        public const string Usage = "player <id> [PlayerState=<name>] [SpeedState=<name>] [Effects=<name,name>|-] [KickState=<name>] [IsAlive=0|1]";
+        public const string Usage = "player <id> [PlayerState=<name>] [SpeedState=<name>] [Effects=<name,name>|-] [IsAlive=0|1]";
 
         // "player 0 PlayerState=Charge Effects=Freeze,Burn": false when the line is not a player line.
         public static bool Apply(string line, ServerCore server)
@@ -42,9 +42,6 @@ namespace GameServer
                         {
                             state.Effects |= (byte)(1 << (int)effect);
                         }
-                        break;
-                    case "kickstate":
-                        state.PlayerKickState.KickState = (byte)(KickStateValues)Enum.Parse(typeof(KickStateValues), pair[1], true);
                         break;
                     case "isalive":
                         state.IsAlive = (bool)TypedLine.Parse(pair[1], typeof(bool), server);
