@@ -6,7 +6,6 @@ using System.Reflection;
 using BrunoMikoski.AnimationSequencer;
 using DralaLio.PlayerComponents;
 using DralaLio.UI;
-using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -107,11 +106,10 @@ namespace Example
             SceneManager.LoadScene(Level.Podium);
         }
 
-        // The main menu scene: the mode postcards' carousel and, standing in for the menu's own code (not in this
-        // code), the cards shown for the modes with the centre card's settings open and the stick turning them.
+        // The main menu scene: its carousel script and the mode postcards' carousel.
         public static void BuildMainMenu()
         {
-            GameObject canvas = Parts.Make("MainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(MenuStandIn));
+            GameObject canvas = Parts.Make("MainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(MainMenuManager));
             PostCardManager manager = Parts.Make("PostCards", canvas.transform, typeof(RectTransform), typeof(PostCardManager)).GetComponent<PostCardManager>();
             Parts.Set(manager, "changePostcardDuration", 0.5f);
             Parts.Set(manager, "rotationAmount", new Vector3(0f, 30f, 0f));
@@ -149,39 +147,6 @@ namespace Example
                 ModePostcard card = GetComponent<ModePostcard>();
                 card.playTutorialToggle.onValueChanged.AddListener(on => card.TooglePlayTutorial());
                 card.targetIndicator.onValueChanged.AddListener(on => card.ToogleTargetIndicator());
-            }
-        }
-
-        public class MenuStandIn : MonoBehaviour
-        {
-            private int lastStick;
-
-            private void Start()
-            {
-                PostCardManager manager = GetComponentInChildren<PostCardManager>();
-                manager.ShowCard(GameType.Instance.singlePlayer);
-                // The carousel holds three cards: the menu shows the first three modes.
-                manager.UpdatePostCard(GameModeInventory.Instance.MultiplayerModes.Cast<GameModeData>().Take(3).ToList());
-                manager.GetCurrentPostCard().SetModeSettings();
-            }
-
-            private void Update()
-            {
-                float x = ReInput.players.GetPlayer(0).GetAxis("Move Horizontal");
-                int stick = x > 0.5f ? 1 : x < -0.5f ? -1 : 0;
-                if (stick != lastStick && stick != 0)
-                {
-                    PostCardManager manager = GetComponentInChildren<PostCardManager>();
-                    if (stick > 0)
-                    {
-                        manager.NextMode();
-                    }
-                    else
-                    {
-                        manager.PreviousMode();
-                    }
-                }
-                lastStick = stick;
             }
         }
 

@@ -120,6 +120,10 @@ namespace Example
                 List<string> parts = new List<string> { "lives " + panel.liveLeft };
                 parts.AddRange(panel.modifiers.Select(m => m.modifierData.name));
                 parts.AddRange(new[] { panel.crossKick, panel.crossRoll }.Where(c => c.sprite == panel.checkMark).Select(c => c.name + " ticked"));
+                if (End.Get<Image>(panel.IconHolder.GetComponentInChildren<ModularIcon>(), "faceImage").sprite == End.Get<Sprite>(panel, "koIcon"))
+                {
+                    parts.Add("KO face");
+                }
                 if (panel.IdolSlider.gameObject.activeSelf)
                 {
                     parts.Add("idol gauge " + panel.IdolSlider.value.ToString(CultureInfo.InvariantCulture));

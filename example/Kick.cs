@@ -27,6 +27,11 @@ namespace Example
             models.neutralModel.gameObject.SetActive(!spiked);
             models.spikeModel.gameObject.SetActive(spiked);
             item.model = models.currentModel.gameObject;
+            if (spiked)
+            {
+                // A spiked ball holds no plain model to go back to.
+                models.neutralModel = null;
+            }
             BallRing ring = Parts.Make("Ring", ball.transform, typeof(RectTransform), typeof(BallRing)).GetComponent<BallRing>();
             GameObject circle = Parts.Make("Circle", ring.transform, typeof(RectTransform), typeof(Image));
             Parts.Set(ring, "ring", circle.GetComponent<Image>());

@@ -18,8 +18,8 @@ namespace Example
             Parts.Fill(loader.idolClient, loader.jinxClient);
         }
 
-        // The players' teams and the tie-break's players, each ball by id (its position, or "released" once back in the
-        // pool) and each pickable.
+        // The players' teams and the tie-break's players, each ball by id (its position, model and materials, or "released"
+        // once back in the pool), each pickable and each player's target line.
         public static void Print(LevelManagerClient level, Action<string, string> show)
         {
             foreach (PlayerClient player in level.PlayersMatch)
@@ -39,11 +39,17 @@ namespace Example
             }
             foreach (KeyValuePair<byte, BallItemClient> ball in level.Balls)
             {
-                show("ball " + ball.Key, At(ball.Value.transform.position));
+                Renderer model = ball.Value.model.GetComponent<Renderer>();
+                show("ball " + ball.Key, At(ball.Value.transform.position) + ", " + model.name + " (" + string.Join(", ", model.sharedMaterials.Select(m => m.name)) + ")");
             }
             foreach (KeyValuePair<byte, PickableObjectClient> pickable in level.Pickables)
             {
                 show("pickable " + pickable.Key + " (" + PickabaleIdGenerator.GetType(pickable.Key) + ")", At(pickable.Value.transform.position));
+            }
+            foreach (PlayerItemClient item in level.PlayersItem)
+            {
+                Transform target = End.Get<Transform>(item.PlayerTargetIndicator, "targetBall");
+                show(item.name + " target line", item.PlayerTargetIndicator.GetComponent<Shapes.Line>().enabled && target ? "to " + target.name + " " + At(target.position) : "off");
             }
         }
 

@@ -142,7 +142,7 @@ public class GameModeVoteManager : MonoBehaviour
                 {
                     currentVotes.Add(playerVote);
 
-                    PlayerVoteToken voteToken = playersVoteTokens[playerVote];
+                    playersVoteTokens.TryGetValue(playerVote, out PlayerVoteToken voteToken);
 
                     // A player's token is created on their first vote and reparented on later
                     // changes, so each player has one token.
@@ -229,6 +229,12 @@ public class GameModeVoteManager : MonoBehaviour
         return voteAmount;
     }
 
+
+    // A token without player data (a vote from an unknown player) takes the neutral colour.
+    Color VoteColor(PlayerVoteToken voteToken)
+    {
+        return voteToken.player != null ? voteToken.player.SetupData.colorPalette.UiHighlight : neutralVoteColor;
+    }
 
     public void VoteEnded(int modeId, byte winningVote)
     {
@@ -328,7 +334,7 @@ public class GameModeVoteManager : MonoBehaviour
                         if (iterationCount > iteration && modeId == item.Key) // end
                         {
                             playersVoteTokens[playerId].Validate();
-                            Color playerColor = playersVoteTokens[playerId].player.SetupData.colorPalette.UiHighlight;
+                            Color playerColor = VoteColor(playersVoteTokens[playerId]);
                             option.Select(playerColor);
                             hasFinished = true;
                             SoundPlayer.Instance.PlaySound(voteValidatedSound.Guid);
@@ -338,7 +344,7 @@ public class GameModeVoteManager : MonoBehaviour
                     
                         playersVoteTokens[playerId].Animate();
                         
-                        Color c = playersVoteTokens[playerId].player.SetupData.colorPalette.UiHighlight;
+                        Color c = VoteColor(playersVoteTokens[playerId]);
                         option.AnimateColor(c);
                         SoundPlayer.Instance.PlaySound(voteSelectedSound.Guid);
                         yield return new WaitForSeconds(time);

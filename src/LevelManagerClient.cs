@@ -588,6 +588,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
 
         DralaLioClientEvent.Trigger(DralaLioEventTypes.ShowHUD);
         DralaLioClientEvent.Trigger(DralaLioEventTypes.StartingCountdownBegin);
+        DralaLioClientEvent.Trigger(DralaLioEventTypes.FULL_ISLAND_CAMERA);
 
         crowdManager?.AssignFavourites(PlayersItem);
     }
@@ -867,6 +868,11 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             globalScores = scores;
             // The podium places the players by these totals, first place first.
             MatchInfoHolder.Instance.FinalOrder = scores.OrderByDescending(s => s.Value).Select(s => s.Key).ToArray();
+            PlayerItemClient bestPlayer = GetPlayerWithMaxScores();
+            if (bestPlayer != null)
+                DralaLioClientEvent.Trigger(DralaLioEventTypes.PLAYER_CLOSE_UP_CAMERA, bestPlayer);
+            else
+                DralaLioClientEvent.Trigger(DralaLioEventTypes.NO_CLOSE_UP_CURRENT_ROUND);
         }
     }
     public void ShowVoteEvent(int[] modesIds)

@@ -99,6 +99,11 @@ public class HudTests : EngineTest
         Assert.Same(Field<Sprite>(panel, "koIcon"), Field<Image>(icon, "faceImage").sprite);
         Assert.True(icon.onKillSequencer.IsPlaying);
         Assert.Equal(3, Panel(1).liveLeft);
+        // The player's spawn brings the smiling face back, on its own panel only.
+        Send("server DralaLioEvent_PlayerDie 1 0");
+        Send("server SpawnPlayer 0 0,0,0");
+        Assert.Same(Field<Sprite>(panel, "smilingIcon"), Field<Image>(icon, "faceImage").sprite);
+        Assert.Same(Field<Sprite>(panel, "koIcon"), Field<Image>(Panel(1).IconHolder.GetComponentInChildren<ModularIcon>(), "faceImage").sprite);
 
         // A second gain cuts the first one's animation short: the total is written at once, in the panel's colour.
         Send("server DralaLioEvent_AddScore 0 1", 5);

@@ -148,12 +148,16 @@ public class KickBallTests : EngineTest
         Assert.True(Played("start event:/SoundManager/burningBallSoundEvent"));
 
         Run("server ball 1 -");
-        Run("server ball 2 1,0,2");
+        Run("server ball 2 1,0,2 IDLE 0");
         Assert.False(level.Balls.ContainsKey(1));
         Assert.Same(ball, level.Balls[2]);
-        // The pool hands the ball out again for a new ball, which does not burn.
+        // The pool hands the ball out again for a new ball, which does not burn and wears the default model in its own owner's tint.
         Assert.True(Played("stop event:/SoundManager/burningBallSoundEvent"));
         Assert.False(ball.GetBallFXManager().Flame.gameObject.activeSelf);
+        Assert.Same(models.neutralModel.gameObject, ball.model);
+        Assert.True(models.neutralModel.gameObject.activeSelf && !models.spikeModel.gameObject.activeSelf);
+        Assert.NotSame(models.fireMaterial, models.spikeModel.meshRenderer.sharedMaterials[2]);
+        Assert.True(Near(level.Players[0].SetupData.colorPalette.mainBodyColor, models.neutralModel.meshRenderer.material.GetColor("_BallColor")));
     }
 
     [Fact]

@@ -213,7 +213,7 @@ public class PlayerViewTests : EngineTest
         Session session = new Session(output);
         // Scores carried from an earlier round, before the players are made: player 1 leads.
         FramesUntil(session, () => session.Server.Sent.Contains("UpdateScore SteamLoad"));
-        Type(session, "server UpdateScore 0:2,1:0 EndRound", 40);
+        Type(session, "server UpdateScore 0:2,1:0 SteamLoad", 40);
         LevelManagerClient level = LevelManagerClient.Instance;
         PlayerClient second = level.Players[1];
         Material body = second.PlayerItem.GetPlayerSkin().bodyRenderer.material;
@@ -250,8 +250,10 @@ public class PlayerViewTests : EngineTest
         Color ringColor = player.Player.SetupData.colorPalette.ringColor;
         Assert.Equal(ringColor, player.Ring.transform.Find("ring").GetComponent<Image>().color);
 
-        // In the tutorial fight the line goes to the other player, and turns solid within kick range.
+        // A released ball is dropped as a target; in the tutorial fight the line goes to the other player, and turns solid within kick range.
         Shapes.Line line = player.PlayerTargetIndicator.GetComponent<Shapes.Line>();
+        Type(session, "server ball 1 0,0,2");
+        Type(session, "server ball 1 -");
         Type(session, "server StartTutoFight");
         Assert.True(line.enabled);
         Assert.Equal(6f, line.Start.x, 2);

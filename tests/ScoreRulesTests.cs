@@ -122,8 +122,10 @@ public class ScoreRulesTests : EngineTest
         Assert.Equal(new[] { "Duel", "Sumo", "Goalie" }, vote.options.Select(o => o.gameModeTitle.text));
         Assert.Equal(6, RuntimeManager.Played.Count(p => p.ToString() == "play event:/GameModeVoteManager/voteRevealSound"));
 
-        Run(2, "server UpdateVote 1:0|1");
-        Assert.Equal(2, vote.options[1].voteHolder.transform.childCount);
+        // A vote from a player who is not there is counted too, on both boards.
+        Run(2, "server UpdateVote 1:0|1|7");
+        Assert.Equal(3, vote.options[1].voteHolder.transform.childCount);
+        Assert.Equal(3, ScorePanelManager.Instance.gameModeVoteManager.options[1].voteHolder.transform.childCount);
         Assert.Equal(0, vote.options[0].voteHolder.transform.childCount);
 
         Run(10, "server NextModeVote 1 Sumo 0,1 0");

@@ -51,8 +51,10 @@ namespace DralaLio.BallComponent
         {
             Id = id;
             Reset(true);
-            // A pooled ball may come back from a ball that burned.
+            // A pooled ball may come back from a ball that burned, with its model, materials and owner.
             UnBurn();
+            ModelHolderManager.ResetToDefault();
+            BallOwner?.SetOwner(255);
         }
 
         public void Tick()

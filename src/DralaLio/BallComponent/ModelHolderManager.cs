@@ -113,11 +113,15 @@ namespace DralaLio.BallComponent
             BallItem.GetBallFXManager().EnableStaticJinxed();
         }
 
+        /// <summary>
+        /// Back to the neutral model (skipped, as the swaps are, when fixed models have none) with
+        /// its original materials, for a ball the pool hands out again.
+        /// </summary>
         public void ResetToDefault()
         {
-            if(!shouldNotChangeModel)
-                currentModel = neutralModel;
-            ResetMaterial();
+            SetNeutralModel();
+            ResetMaterial(true);
+            BallItem.model = currentModel.gameObject;
         }
         
         /// <summary>

@@ -238,6 +238,12 @@ namespace DralaLio.PlayerComponents
             }
             _line.enabled = true;
 
+            // A released ball goes back to the pool inactive: it is no longer a target.
+            if (targetBall != null && !targetBall.gameObject.activeInHierarchy)
+            {
+                targetBall = null;
+            }
+
             if (targetBall == null)
             {
                 FindClosestBall();
@@ -251,7 +257,7 @@ namespace DralaLio.PlayerComponents
                 }
             }
 
-            // With a fixed target the first found target is kept until it is destroyed; otherwise
+            // With a fixed target the first found target is kept until it is destroyed or released; otherwise
             // the nearest is re-picked each frame.
             if (!fixedTarget)
             {

@@ -749,7 +749,7 @@ namespace DralaLio.UI
                     break;
                 case DralaLioEventTypes.DevicesInitializationOnClient:
                     break;
-                case DralaLioEventTypes.PlayerGettingRevealed:
+                case DralaLioEventTypes.OnPlayerSpawned:
                     var playerItem2 = ((dralaLioEvent.Objects as object[])[0] as PlayerItemClient);
                     var player2 = playerItem2.Player;
                     if (playerItem2.Id == playerId || player2.SetupData.teamSetupData.teamId == teamId)
