@@ -140,7 +140,7 @@ namespace Example
             }
         }
 
-        private static void Grow(AnimationSequencerController sequence, GameObject target)
+        public static void Grow(AnimationSequencerController sequence, GameObject target)
         {
             sequence.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = target, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction() } } };
         }

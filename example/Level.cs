@@ -267,7 +267,8 @@ namespace Example
         {
             ScorePanelManager scores = Parts.Make(name, null, typeof(RectTransform), typeof(Canvas), typeof(ScorePanelManager)).GetComponent<ScorePanelManager>();
             scores.isLedScreenScorePanelManager = led;
-            scores.PanelGroup = Parts.Make("Panels", scores.transform, typeof(RectTransform), typeof(VerticalLayoutGroup), typeof(ScorePanelHolder)).GetComponent<VerticalLayoutGroup>();
+            scores.holder = Parts.Make("Holder", scores.transform, typeof(RectTransform));
+            scores.PanelGroup = Parts.Make("Panels", scores.holder.transform, typeof(RectTransform), typeof(VerticalLayoutGroup), typeof(ScorePanelHolder)).GetComponent<VerticalLayoutGroup>();
             scores.scorePanelHolder = scores.PanelGroup.GetComponent<ScorePanelHolder>();
             scores.gameModeVoteManager = Parts.Make("Vote", scores.transform, typeof(RectTransform), typeof(GameModeVoteManager)).GetComponent<GameModeVoteManager>();
             scores.gameModeVoteManager.isLedScreen = led;

@@ -1,5 +1,6 @@
 // The start (the engine's part) for the scoreboard, vote and special rules: the hot potato mode in the modes the menus hand on, its prefabs, and a level scene under each mode's name.
 using System;
+using BrunoMikoski.AnimationSequencer;
 using DralaLio.SpecialRules;
 using DralaLio.UI;
 using UnityEngine;
@@ -37,6 +38,11 @@ namespace Example
             {
                 Engine.RegisterScene(each.name, buildArena);
             }
+
+            // The score panel's crown grows in when its player takes the lead and shrinks away when the lead is lost.
+            PlayerToken token = Engine.PrefabRoot.Find("PlayerScorePanel").GetComponentInChildren<PlayerToken>(true);
+            Hud.Grow(token.OnGainCrownSequencer, token.crown);
+            token.OnLoseCrownSequencer.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = token.crown, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction { Scale = Vector3.zero } } } };
         }
 
         // In the level scene the hot potato panel, the scoreboards and their "Press A" wait hidden until shown; the
@@ -48,8 +54,16 @@ namespace Example
             {
                 scores.scorePanelHolder.verticalPadding = 100f;
                 scores.gameModeVoteManager.voteIterarions = 6;
-                scores.holder.SetActive(false);
+                scores.holder.transform.localScale = Vector3.zero;
                 scores.scorePanelPressA.SetActive(false);
+
+                // The board and its "Press A" grow in when shown, and so does each of the vote's options.
+                Hud.Grow(scores.onRevealSequencer, scores.holder);
+                Hud.Grow(scores.onShowPressASequencer, scores.scorePanelPressA);
+                foreach (GameModeVoteOption option in scores.gameModeVoteManager.options)
+                {
+                    Hud.Grow(option.onRevealGameMode, option.gameObject);
+                }
             }
         }
     }

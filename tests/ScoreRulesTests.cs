@@ -82,6 +82,7 @@ public class ScoreRulesTests : EngineTest
         ScorePanelManager hud = ScorePanelManager.Instance;
         ScorePanelManager led = ScorePanelManager.LedScreenScorePanelManager;
         Assert.NotSame(hud, led);
+        Assert.Equal(Vector3.zero, Panel(led, 0).transform.lossyScale);
 
         Run(2, "server DralaLioEvent_ScoreCalculated");
         Assert.True(hud.holder.activeSelf && led.holder.activeSelf);
@@ -94,6 +95,7 @@ public class ScoreRulesTests : EngineTest
             Assert.Equal("1st", Panel(scores, 1).MyPlayerToken.RankDisplayText.text);
             Assert.Equal(new byte[] { 1, 0 }, scores.scorePanelHolder.playerPanel.Select(p => p.playerId));
             Assert.True(Panel(scores, 1).transform.localPosition.y > Panel(scores, 0).transform.localPosition.y);
+            Assert.Equal(Vector3.one, scores.holder.transform.localScale);
         }
         Assert.Equal(1, session.Server.NextRoundCount);
 
@@ -104,6 +106,8 @@ public class ScoreRulesTests : EngineTest
 
         Run(2, "server UpdateState WaitingPressToLeaveRound");
         Assert.True(hud.scorePanelPressA.activeSelf && led.scorePanelPressA.activeSelf);
+        Run(15);
+        Assert.Equal(Vector3.one, led.scorePanelPressA.transform.localScale);
         Assert.True(level.waitForPressA);
         Run(2, "1 a");
         Assert.False(level.waitForPressA);
@@ -120,6 +124,7 @@ public class ScoreRulesTests : EngineTest
         GameModeVoteManager vote = led.gameModeVoteManager;
         Assert.True(vote.gameObject.activeSelf && ScorePanelManager.Instance.gameModeVoteManager.gameObject.activeSelf);
         Assert.Equal(new[] { "Duel", "Sumo", "Goalie" }, vote.options.Select(o => o.gameModeTitle.text));
+        Assert.All(vote.options, o => Assert.Equal(Vector3.one, o.transform.localScale));
         Assert.Equal(6, RuntimeManager.Played.Count(p => p.ToString() == "play event:/GameModeVoteManager/voteRevealSound"));
 
         Run(2, "server UpdateVote 1:0|1");
@@ -213,6 +218,7 @@ public class ScoreRulesTests : EngineTest
 
         Run(200, "server UpdateScore 0:1,1:3 RoundCalcul");
         Run(250, "server UpdateScore 0:4,1:0 RoundCalcul");
+        Assert.Equal(new[] { Vector3.one, Vector3.zero }, new byte[] { 0, 1 }.Select(id => Panel(ScorePanelManager.Instance, id).MyPlayerToken.crown.transform.localScale));
         Run(150, "server UpdateScore 0:0,1:2 RoundCalcul");
 
         // Each change is heard twice: the HUD's scoreboard and the LED screen's copy.
