@@ -84,6 +84,16 @@ namespace Example
             Show(tips.rollReveal, tips.rollHide, tips.rollText.gameObject);
             Show(tips.kickReveal, tips.kickHide, tips.kickText.gameObject);
 
+            // The loading postcard, front side up: it grows in on load and again in the centre, turns over to its back and
+            // shrinks away.
+            PostCardLoadingScreen card = Object.FindObjectOfType<PostCardLoadingScreen>();
+            card.transform.localScale = Vector3.zero;
+            card.back.SetActive(false);
+            Grow(card.showSequencer, card.gameObject);
+            Grow(card.centerSequencer, card.gameObject);
+            card.flipSequencer.animationSteps = new AnimationStepBase[] { new InvokeCallbackAnimationStep { Target = card, MethodName = "ChangePostCardBack" } };
+            card.hideSequencer.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = card.gameObject, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction { Scale = Vector3.zero } } } };
+
             PauseManager pause = ui.pauseCanvas;
             pause.mainMultiplayerButton.transform.SetParent(pause.pauseHolder.transform, false);
             pause.mainMultiplayerButton.onClick.AddListener(pause.Toggle);
