@@ -145,6 +145,10 @@ namespace Example
             Parts.Make("TargetIndicator", player.transform, typeof(PlayerTargetIndicator), typeof(Shapes.Line));
             Parts.Make("Ring", player.transform, typeof(RectTransform), typeof(Image), typeof(PlayerRing));
             Parts.Make("ModifierCanvas", player.transform, typeof(RectTransform), typeof(Canvas), typeof(PlayerModifierCanvas));
+            // A timer ball's countdown can sit on the player: it blinks the body.
+            TimerExploseBallClient timer = player.AddComponent<TimerExploseBallClient>();
+            timer.isPlayer = true;
+            timer.skinnedMeshRenderer = model.GetComponentInChildren<SkinnedMeshRenderer>();
             Parts.Fill(player);
             Kick.Player(player);
             Parts.Set(player.GetComponent<PlayerProps>(), "TestProp", null);

@@ -171,6 +171,8 @@ public class KickBallTests : EngineTest
         Step(2);
         Assert.NotEqual(blink, timer.color);
         Assert.True(Played("start event:/BallSoundManager/countdownSoundEvent"));
+        Run("server TimerExploseBall_Blink 1");
+        Assert.True(Played("start event:/PlayerSoundManager/countdownSoundEvent"));
 
         Run("server SpikeBall_Retract 32", "server PlayerKillEvent 32 0,0,2", "server TimerExploseBall_Explosion 64 2,0,2");
         Step(15);
