@@ -98,6 +98,7 @@ namespace Example
                 Parts.Set(tube, "ballsModelHolder", holder);
                 Parts.Set(tube, "parentTransform", spawner.transform);
                 Parts.Set(tube, "ballSpawner", spawner);
+                spawner.ballsInTube = tube;
                 Parts.Set(tube, "playerModel", Holder<PlayerModelHolder>(Parts.Make("Player", tube.transform, typeof(MeshRenderer)), 1));
                 Parts.Make("Animation", spawner.transform, typeof(SpawnerAnimatorLink)).GetComponent<SpawnerAnimatorLink>().spawner = spawner;
                 list.Add(spawner);

@@ -215,6 +215,8 @@ public class KickBallTests : EngineTest
         PlayerSpawnAlert alert = UIManager.Instance.GetComponentInChildren<PlayerSpawnAlert>();
         Assert.Same(player.Player.SetupData.Icon, alert.playerIcon.sprite);
         Assert.Equal(Camera.main.WorldToScreenPoint(pad2.spawnAlertHook.transform.position), alert.transform.position);
+        Step(50);
+        Assert.False(tubePlayer.gameObject.activeInHierarchy);
     }
 
     [Fact]
