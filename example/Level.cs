@@ -206,10 +206,17 @@ namespace Example
             }
             PlayerProps props = player.AddComponent<PlayerProps>();
             Parts.Set(props, "body", body);
-            foreach (string prop in new[] { "headBand", "wristBand", "crownPrefab" })
+            foreach (string prop in new[] { "headBand", "wristBand" })
             {
                 Parts.Set(props, prop, Parts.Prefab(prop, typeof(SkinnedMeshRenderer)));
             }
+            // The crown has its material, textured from its pack of two each time it is worn.
+            GameObject crown = Parts.Prefab("crownPrefab", typeof(SkinnedMeshRenderer), typeof(PropTexture));
+            crown.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material(Shader.Find("Standard")) };
+            PropTexturePack pack = ScriptableObject.CreateInstance<PropTexturePack>();
+            Parts.Set(pack, "possibleTextures", new List<Texture> { Parts.Texture(), Parts.Texture() });
+            Parts.Set(crown.GetComponent<PropTexture>(), "texturePack", pack);
+            Parts.Set(props, "crownPrefab", crown);
             return model;
         }
 

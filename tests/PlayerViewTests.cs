@@ -220,6 +220,7 @@ public class PlayerViewTests : EngineTest
         Assert.Same(second.SetupData.texture, body.GetTexture("_MainTex"));
         Assert.Equal(second.SetupData.colorPalette.mainBodyColor, body.GetColor("_HighlightColor"));
         Assert.NotNull(level.Players[0].PlayerItem.transform.Find("propHolder/crownPrefab(Clone)"));
+        Assert.NotNull(level.Players[0].PlayerItem.transform.Find("propHolder/crownPrefab(Clone)").GetComponent<Renderer>().sharedMaterial.GetTexture("_MainTex"));
         Assert.Empty(second.PlayerItem.transform.Find("propHolder").Cast<Transform>());
 
         // A team player wears the team's bands from its spawn, once however often it spawns.
