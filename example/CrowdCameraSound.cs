@@ -128,6 +128,9 @@ namespace Example
             CameraStateController states = rig.GetComponent<CameraStateController>();
             states.cameraShake = vcam.GetComponent<MMCinemachineCameraShaker>();
             states.closeUpCam = Parts.Make("CloseUpCamera", rig.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+            Parts.Set(states, "fullIslandStateName", "FullIsland");
+            Parts.Set(states, "ledScreenCameraStateName", "LedScreen");
+            Parts.Set(states, "playerCloseUpStateName", "PlayerCloseUp");
 
             GameObject main = UnityEngine.Camera.main.gameObject;
             main.AddComponent<CinemachineBrain>();
