@@ -73,6 +73,7 @@ namespace Example
                 setup.LifeSprite = Parts.Sprite();
                 setup.colorPalette = ScriptableObject.CreateInstance<PlayerColorPalette>();
                 setup.colorPalette.mainBodyColor = setup.colorPalette.mainUiColor = setup.colorPalette.ringColor = Colors[i];
+                setup.colorPalette.UiHighlight = setup.colorPalette.scorePanelBackground = Colors[i];
                 setup.teamSetupData = general.teamSetupDatas[i % 2];
                 general.playerSetupDatas[i] = setup;
             }

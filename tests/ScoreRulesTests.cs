@@ -96,6 +96,7 @@ public class ScoreRulesTests : EngineTest
             Assert.Equal(new byte[] { 1, 0 }, scores.scorePanelHolder.playerPanel.Select(p => p.playerId));
             Assert.True(Panel(scores, 1).transform.localPosition.y > Panel(scores, 0).transform.localPosition.y);
             Assert.Equal(Vector3.one, scores.holder.transform.localScale);
+            Assert.NotEqual(Panel(scores, 0).background.color, Panel(scores, 1).background.color);
         }
         Assert.Equal(1, session.Server.NextRoundCount);
 
