@@ -73,6 +73,7 @@ namespace Example
                 setup.LifeSprite = Parts.Sprite();
                 setup.colorPalette = ScriptableObject.CreateInstance<PlayerColorPalette>();
                 setup.colorPalette.mainBodyColor = setup.colorPalette.mainUiColor = setup.colorPalette.ringColor = Colors[i];
+                setup.colorPalette.UiHighlight = setup.colorPalette.scorePanelBackground = Colors[i];
                 setup.teamSetupData = general.teamSetupDatas[i % 2];
                 general.playerSetupDatas[i] = setup;
             }
@@ -145,6 +146,10 @@ namespace Example
             Parts.Make("TargetIndicator", player.transform, typeof(PlayerTargetIndicator), typeof(Shapes.Line));
             Parts.Make("Ring", player.transform, typeof(RectTransform), typeof(Image), typeof(PlayerRing));
             Parts.Make("ModifierCanvas", player.transform, typeof(RectTransform), typeof(Canvas), typeof(PlayerModifierCanvas));
+            // A timer ball's countdown can sit on the player: it blinks the body.
+            TimerExploseBallClient timer = player.AddComponent<TimerExploseBallClient>();
+            timer.isPlayer = true;
+            timer.skinnedMeshRenderer = model.GetComponentInChildren<SkinnedMeshRenderer>();
             Parts.Fill(player);
             Kick.Player(player);
             Parts.Set(player.GetComponent<PlayerProps>(), "TestProp", null);
@@ -202,10 +207,17 @@ namespace Example
             }
             PlayerProps props = player.AddComponent<PlayerProps>();
             Parts.Set(props, "body", body);
-            foreach (string prop in new[] { "headBand", "wristBand", "crownPrefab" })
+            foreach (string prop in new[] { "headBand", "wristBand" })
             {
                 Parts.Set(props, prop, Parts.Prefab(prop, typeof(SkinnedMeshRenderer)));
             }
+            // The crown has its material, textured from its pack of two each time it is worn.
+            GameObject crown = Parts.Prefab("crownPrefab", typeof(SkinnedMeshRenderer), typeof(PropTexture));
+            crown.GetComponent<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material(Shader.Find("Standard")) };
+            PropTexturePack pack = ScriptableObject.CreateInstance<PropTexturePack>();
+            Parts.Set(pack, "possibleTextures", new List<Texture> { Parts.Texture(), Parts.Texture() });
+            Parts.Set(crown.GetComponent<PropTexture>(), "texturePack", pack);
+            Parts.Set(props, "crownPrefab", crown);
             return model;
         }
 
@@ -267,7 +279,8 @@ namespace Example
         {
             ScorePanelManager scores = Parts.Make(name, null, typeof(RectTransform), typeof(Canvas), typeof(ScorePanelManager)).GetComponent<ScorePanelManager>();
             scores.isLedScreenScorePanelManager = led;
-            scores.PanelGroup = Parts.Make("Panels", scores.transform, typeof(RectTransform), typeof(VerticalLayoutGroup), typeof(ScorePanelHolder)).GetComponent<VerticalLayoutGroup>();
+            scores.holder = Parts.Make("Holder", scores.transform, typeof(RectTransform));
+            scores.PanelGroup = Parts.Make("Panels", scores.holder.transform, typeof(RectTransform), typeof(VerticalLayoutGroup), typeof(ScorePanelHolder)).GetComponent<VerticalLayoutGroup>();
             scores.scorePanelHolder = scores.PanelGroup.GetComponent<ScorePanelHolder>();
             scores.gameModeVoteManager = Parts.Make("Vote", scores.transform, typeof(RectTransform), typeof(GameModeVoteManager)).GetComponent<GameModeVoteManager>();
             scores.gameModeVoteManager.isLedScreen = led;
