@@ -19,7 +19,7 @@ namespace Example
         }
 
         // The players' teams and the tie-break's players, each ball by id (its position, model and materials, or "released"
-        // once back in the pool), each pickable and each player's target line.
+        // once back in the pool), each pickable, the camera's state and each player's target line.
         public static void Print(LevelManagerClient level, Action<string, string> show)
         {
             foreach (PlayerClient player in level.PlayersMatch)
@@ -45,6 +45,13 @@ namespace Example
             foreach (KeyValuePair<byte, PickableObjectClient> pickable in level.Pickables)
             {
                 show("pickable " + pickable.Key + " (" + PickabaleIdGenerator.GetType(pickable.Key) + ")", At(pickable.Value.transform.position));
+            }
+            CameraStateController camera = CameraStateController.Instance;
+            if (camera)
+            {
+                AnimatorStateInfo state = camera.Animator.GetCurrentAnimatorStateInfo(0);
+                string name = new[] { "fullIslandStateName", "ledScreenCameraStateName", "playerCloseUpStateName" }.Select(f => End.Get<string>(camera, f)).FirstOrDefault(state.IsName);
+                show("camera", name == null ? "-" : name + (state.IsName(End.Get<string>(camera, "playerCloseUpStateName")) ? " on " + camera.closeUpCam.Follow.name : ""));
             }
             foreach (PlayerItemClient item in level.PlayersItem)
             {

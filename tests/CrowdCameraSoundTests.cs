@@ -130,6 +130,15 @@ public class CrowdCameraSoundTests : EngineTest
         session.Run("server InterKickEvent 0 0,0,0");
         Run(session, 5);
         Assert.Equal(1, shaker.ShakeCount);
+
+        // The rig shows the whole island from the game's start; the round's totals close up on a sole leader, a tie does not.
+        Animator rig = Named("CameraRig").GetComponent<Animator>();
+        Assert.True(rig.GetCurrentAnimatorStateInfo(0).IsName("FullIsland"));
+        session.Run("server UpdateScore 0:1,1:3 EndRound");
+        Assert.True(rig.GetCurrentAnimatorStateInfo(0).IsName("PlayerCloseUp"));
+        Assert.Same(level.Players[1].PlayerItem.transform, Named("CloseUpCamera").GetComponent<CinemachineVirtualCamera>().Follow);
+        session.Run("server UpdateScore 0:3,1:3 EndRound");
+        Assert.True(rig.GetCurrentAnimatorStateInfo(0).IsName("FullIsland"));
     }
 
     [Fact]

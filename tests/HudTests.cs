@@ -247,6 +247,7 @@ public class HudTests : EngineTest
         Assert.False(ui.transparentBackground.pressA.activeSelf);
 
         Send("server UpdateState GameDescription", 20);
+        Assert.Equal(Vector3.zero, UnityEngine.Object.FindObjectOfType<PostCardLoadingScreen>().transform.localScale);
         Assert.True(ui.gameControls.gameObject.activeSelf);
         Assert.Equal(Vector3.one, ui.gameControls.descriptionElements.transform.localScale);
         Assert.False(ui.gameControls.pressA.activeSelf);
