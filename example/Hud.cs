@@ -92,7 +92,7 @@ namespace Example
             Grow(card.showSequencer, card.gameObject);
             Grow(card.centerSequencer, card.gameObject);
             card.flipSequencer.animationSteps = new AnimationStepBase[] { new InvokeCallbackAnimationStep { Target = card, MethodName = "ChangePostCardBack" } };
-            card.hideSequencer.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = card.gameObject, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction { Scale = Vector3.zero } } } };
+            Shrink(card.hideSequencer, card.gameObject);
 
             PauseManager pause = ui.pauseCanvas;
             pause.mainMultiplayerButton.transform.SetParent(pause.pauseHolder.transform, false);
@@ -157,6 +157,11 @@ namespace Example
         public static void Grow(AnimationSequencerController sequence, GameObject target)
         {
             sequence.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = target, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction() } } };
+        }
+
+        public static void Shrink(AnimationSequencerController sequence, GameObject target)
+        {
+            sequence.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = target, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction { Scale = Vector3.zero } } } };
         }
 
         private static void Show(AnimationSequencerController reveal, AnimationSequencerController hide, GameObject tip)

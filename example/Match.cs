@@ -51,7 +51,7 @@ namespace Example
             {
                 AnimatorStateInfo state = camera.Animator.GetCurrentAnimatorStateInfo(0);
                 string name = new[] { "fullIslandStateName", "ledScreenCameraStateName", "playerCloseUpStateName" }.Select(f => End.Get<string>(camera, f)).FirstOrDefault(state.IsName);
-                show("camera", name == null ? "-" : name + (state.IsName(End.Get<string>(camera, "playerCloseUpStateName")) ? " on " + camera.closeUpCam.Follow.name : ""));
+                show("camera", name == null ? "-" : name == End.Get<string>(camera, "playerCloseUpStateName") ? name + " on " + camera.closeUpCam.Follow.name : name);
             }
             foreach (PlayerItemClient item in level.PlayersItem)
             {

@@ -1,6 +1,5 @@
 // The start (the engine's part) for the scoreboard, vote and special rules: the hot potato mode in the modes the menus hand on, its prefabs, and a level scene under each mode's name.
 using System;
-using BrunoMikoski.AnimationSequencer;
 using DralaLio.SpecialRules;
 using DralaLio.UI;
 using UnityEngine;
@@ -42,7 +41,7 @@ namespace Example
             // The score panel's crown grows in when its player takes the lead and shrinks away when the lead is lost.
             PlayerToken token = Engine.PrefabRoot.Find("PlayerScorePanel").GetComponentInChildren<PlayerToken>(true);
             Hud.Grow(token.OnGainCrownSequencer, token.crown);
-            token.OnLoseCrownSequencer.animationSteps = new AnimationStepBase[] { new DOTweenAnimationStep { Target = token.crown, Duration = 0.3f, Actions = new DOTweenActionBase[] { new ScaleDOTweenAction { Scale = Vector3.zero } } } };
+            Hud.Shrink(token.OnLoseCrownSequencer, token.crown);
         }
 
         // In the level scene the hot potato panel, the scoreboards and their "Press A" wait hidden until shown; the
