@@ -920,8 +920,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         int max = -1;
         byte id = 0;
         bool tie = false;
-        // Scores start from -1, so any score of 0 or more is taken. A tie found early is not
-        // cleared if a higher score comes later.
+        // Scores start from -1, so any score of 0 or more is taken.
         foreach (byte playerId in globalScores.Keys)
         {
             if (globalScores[playerId] == max)
@@ -930,6 +929,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             {
                 max = globalScores[playerId];
                 id = playerId;
+                tie = false;
             }
         }
 

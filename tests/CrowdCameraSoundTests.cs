@@ -139,6 +139,14 @@ public class CrowdCameraSoundTests : EngineTest
         Assert.Same(level.Players[1].PlayerItem.transform, Named("CloseUpCamera").GetComponent<CinemachineVirtualCamera>().Follow);
         session.Run("server UpdateScore 0:3,1:3 EndRound");
         Assert.True(rig.GetCurrentAnimatorStateInfo(0).IsName("FullIsland"));
+
+        // With three players, a higher total after an early tie still closes up on the leader.
+        session = new Session(TextWriter.Null, false, 3);
+        Run(session, 40);
+        rig = Named("CameraRig").GetComponent<Animator>();
+        session.Run("server UpdateScore 0:3,1:3,2:5 EndRound");
+        Assert.True(rig.GetCurrentAnimatorStateInfo(0).IsName("PlayerCloseUp"));
+        Assert.Same(LevelManagerClient.Instance.Players[2].PlayerItem.transform, Named("CloseUpCamera").GetComponent<CinemachineVirtualCamera>().Follow);
     }
 
     [Fact]
