@@ -271,9 +271,9 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
     private void ScanForAreas()
     {
         List<SpectatorArea> result = new List<SpectatorArea>();
-        // Rebuilds areas from the containers; areasWithSpace is not cleared, so rescanning can
-        // list an area twice.
+        // Rebuilds both lists from the containers, so a rescan lists each area once.
         areas.Clear();
+        areasWithSpace.Clear();
         foreach (Transform t in areasContainingTransforms)
         {
             result.AddRange(t.GetComponentsInChildren<SpectatorArea>());

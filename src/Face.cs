@@ -109,6 +109,8 @@ public class Face : MonoBehaviour
             StopCoroutine(blinkFreqManagerCoroutine);
             blinkFreqManagerCoroutine = null;
         }
+        // A flash stops with the object, so it no longer holds the blinks back.
+        flashExpressionRoutine = null;
 
         if (playerItem != null)
         {
@@ -181,7 +183,11 @@ public class Face : MonoBehaviour
         {
             float waitDuration = UnityEngine.Random.Range(minTimeBetweenBlinks, maxTimeBetweenBlinks);
             yield return new WaitForSeconds(waitDuration);
-            yield return StartCoroutine(BlinkCoroutine());
+            // No blink while a flashed expression shows, so the flash keeps its whole duration.
+            if (flashExpressionRoutine == null)
+            {
+                yield return StartCoroutine(BlinkCoroutine());
+            }
         }
     }
 
@@ -202,6 +208,7 @@ public class Face : MonoBehaviour
         yield return new WaitForSeconds(duration);
         // Goes back to the base expression even if it was changed during the flash.
         SetTexturesfor(expressionSet[baseExpression]);
+        flashExpressionRoutine = null;
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ public class GameModeVoteManager : MonoBehaviour
     
     public EventReference voteRevealSound;
     
-    public void Awake()
+    public void OnEnable()
     {
         LoadAssets();
     }
@@ -200,9 +200,7 @@ public class GameModeVoteManager : MonoBehaviour
 
         while (t > 0)
         {
-            // The fill divides by a fixed 6 rather than voteDuration, so it matches the timer only
-            // when voteDuration is 6.
-            countDownFill.fillAmount = 1f - t / 6;
+            countDownFill.fillAmount = 1f - t / voteDuration;
             
             t -= Time.deltaTime * timerMultiplier;
             
@@ -422,8 +420,7 @@ public class GameModeVoteManager : MonoBehaviour
 
     private void OnDisable()
     {
-        // The asset is loaded in Awake but released on every disable, so a re-enabled manager
-        // holds no loaded asset.
+        // The asset is loaded again on every enable.
         _playerVoteTokenAssetRef.ReleaseAsset();
     }
 

@@ -103,7 +103,7 @@ public class GrassInstancer : MonoBehaviour
 				{
 					subMeshIndex = 0,
 					mesh = grassMesh,
-					transform = Matrix4x4.TRS(new Vector3(x, transform.position.y, z), Quaternion.Euler(-90, 0, 0), Vector3.one)
+					transform = Matrix4x4.TRS(new Vector3(x, 0f, z), Quaternion.Euler(-90, 0, 0), Vector3.one)
 				};
 				// Reading mesh.vertices copies the whole array for every blade, which is costly
 				// for large lawns.

@@ -35,6 +35,7 @@ public class HDRumbleController : MonoBehaviour
         if (_playerItem == null)
             return;
 
+        _playerItem.Property_BallCollision.RemoveEvent(this);
         _playerItem.Property_WallCollision.RemoveEvent(this);
     }
 

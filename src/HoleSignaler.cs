@@ -54,9 +54,8 @@ public class HoleSignaler : MonoBehaviour
     [ContextMenu("Toggle")]
     public void ToggleBlock()
     {
-        // Inverts blockActive, but ToggleBlock(bool) compares against shieldActive, so these two
-        // flags decide different things.
-        ToggleBlock(!blockActive);
+        // Inverts shieldActive, the state ToggleBlock(bool) compares against.
+        ToggleBlock(!shieldActive);
     }
 
     public void ToggleBlock(bool b)

@@ -54,13 +54,12 @@ public class JinxGhostClient : PickableObjectClient
     public IEnumerator ZoomToTarget()
     {
         //since the lerp is a infinite one, we need a more complex approach
-        Vector3 targetDir = (target.transform.position - transform.position).normalized;
+        Vector3 targetDir = (target.transform.position - model.transform.position).normalized;
         Vector3 dir = targetDir;
-        // Loops until within 0.5 units, one step per frame; if the target never comes that close,
-        // the routine never ends.
-        while (Vector3.Distance(transform.position, target.transform.position) > .5f)
+        // Loops until the model is within 0.5 units, one step per frame.
+        while (Vector3.Distance(model.transform.position, target.transform.position) > .5f)
         {
-            targetDir = (target.transform.position - transform.position).normalized;
+            targetDir = (target.transform.position - model.transform.position).normalized;
             Debug.Log(dir);
             // Turns the heading toward the target by at most maxRotSpeed radians per step.
             dir = Vector3.RotateTowards(dir, targetDir, maxRotSpeed, maxMagnitudedelta);
@@ -70,9 +69,12 @@ public class JinxGhostClient : PickableObjectClient
             {
                 model.transform.position = target.transform.position;
             }
-            // The step uses TimeData.TickRate rather than the frame delta, so the speed per frame
-            // is fixed.
-            model.transform.Translate(dir*animationSpeed*TimeData.TickRate);
+            else
+            {
+                // The step uses TimeData.TickRate rather than the frame delta, so the speed per
+                // frame is fixed.
+                model.transform.Translate(dir*animationSpeed*TimeData.TickRate);
+            }
             yield return null;
         }
     }

@@ -116,8 +116,6 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     
     void Start()
     {
-        LoadAssets();
-        
         ClientGSHolder clientGSHolder =  ClientGSHolder.Instance;        
         clientGS = clientGSHolder.clientGS;
         online = (clientGS != null);
@@ -649,9 +647,9 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     }
 
     /// <summary>
-    /// If the id matches neither a player nor a ball, componentManagerClient stays null and the
-    /// Fire call throws. The same holds for the wall collision, ball collision and invincible
-    /// impact handlers below. Only StopGettingKickedEvent checks for null.
+    /// If the id matches neither a player nor a ball (a ball already released, say),
+    /// componentManagerClient stays null and nothing fires. The same holds for the wall collision,
+    /// ball collision, invincible impact and stop getting kicked handlers below.
     /// </summary>
     public void ImpactEvent(byte id, bool isPlayer, Vector3 position, float impactAngle)
     {
@@ -673,7 +671,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             componentManagerClient = ball;
         }
 
-        componentManagerClient.Property_Impact.Fire(transformStruct);
+        componentManagerClient?.Property_Impact.Fire(transformStruct);
     }
     
     public void WallCollisionEvent(byte id, bool isPlayer, float force)
@@ -688,7 +686,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             componentManagerClient = ball;
         }
 
-        componentManagerClient.Property_WallCollision.Fire(force);
+        componentManagerClient?.Property_WallCollision.Fire(force);
     }
     
     public void BallCollisionEvent(byte id, bool isPlayer, float force)
@@ -703,7 +701,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             componentManagerClient = ball;
         }
 
-        componentManagerClient.Property_BallCollision.Fire(force);
+        componentManagerClient?.Property_BallCollision.Fire(force);
     }
     
     public void InvincibleImpact(byte id, bool isPlayer)
@@ -718,7 +716,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             componentManagerClient = ball;
         }
 
-        componentManagerClient.Property_InvincibleImpact.Fire();
+        componentManagerClient?.Property_InvincibleImpact.Fire();
     }
 
     public void TakeImpactEvent(byte id)
@@ -1331,9 +1329,14 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         State.RemoveEvent(OnStateChange);
     }
 
+    private void OnEnable()
+    {
+        LoadAssets();
+    }
+
     /// <summary>
-    /// Releases the player prefab from Addressables. PlayerPrefab must not be instantiated after
-    /// this.
+    /// Releases the player prefab from Addressables; OnEnable loads it again. PlayerPrefab must
+    /// not be instantiated in between.
     /// </summary>
     private void OnDisable()
     {

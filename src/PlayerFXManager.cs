@@ -135,11 +135,10 @@ public class PlayerFXManager : FXManager
 
     private void OnInvincibleChanged(bool invincible)
     {
-        // Scale is set before each tween so it always runs from a known size, even if the earlier
-        // tween was cut short.
+        // The shield grows from a known small size; it shrinks from the size it has, so a player
+        // that is not invincible (as when enabled again) shows no shield.
         if (invincible) { shield.transform.localScale = new Vector3(.01f, .01f, .01f); shield.transform.DOScale(new Vector3(1.8f, 1.8f, 1.8f), .3f).SetEase(Ease.OutElastic); return; }
 
-        shield.transform.localScale = new Vector3(1.8f, 1.8f, 1.8f);
         shield.transform.DOScale(new Vector3(.01f, .01f, .01f), .25f);
     }
     #endregion

@@ -123,8 +123,8 @@ public class PlayerKickClient : MonoBehaviour
             UpdateTarget(targetComponentManager);
 
             // The indicator follows the target only before a kick starts, in the Null or Available
-            // states.
-            if(targetComponentManager != null && (Property_KickState.Value == KickStateValues.Null || Property_KickState.Value == KickStateValues.Available))
+            // states this snapshot brings.
+            if(targetComponentManager != null && ((KickStateValues)playerKickState.KickState == KickStateValues.Null || (KickStateValues)playerKickState.KickState == KickStateValues.Available))
             {
                 _playerItem.canvas.UpdateBallIndicatorTarget(targetComponentManager.transform);
             }

@@ -126,10 +126,12 @@ public class PoolManagerClient : SingletonMB<PoolManagerClient>
     }
 
     /// <summary>
-    /// Releases every loaded prefab asset; live clones keep existing.
+    /// Releases every loaded prefab asset when the pool goes, as they are loaded once in Awake;
+    /// live clones keep existing.
     /// </summary>
-    private void OnDisable()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         foreach (var ballPrefabAssetRef in ballsPrefabAssetsRef)
         {
             ballPrefabAssetRef.ReleaseAsset();

@@ -17,9 +17,8 @@ public class ScoreHolderPodium : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
-        // This runs even for a duplicate, so that duplicate's GameObject also stays across scene
-        // loads.
         DontDestroyOnLoad(this);
     }
 }

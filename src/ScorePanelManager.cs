@@ -48,11 +48,10 @@ public class ScorePanelManager : SingletonMB<ScorePanelManager>, MMEventListener
     
     /// <summary>
     /// The LED copy only stores itself in the static field and runs Initialize; base.Awake runs
-    /// only for the main manager. Both instances start the panel prefab load.
+    /// only for the main manager.
     /// </summary>
     protected override void Awake()
     {
-        LoadAssets();
         if (isLedScreenScorePanelManager)
         {
             LedScreenScorePanelManager = this;
@@ -404,8 +403,12 @@ public class ScorePanelManager : SingletonMB<ScorePanelManager>, MMEventListener
         }
     }
     
+    /// <summary>
+    /// Both instances load the panel prefab while enabled and release it when disabled.
+    /// </summary>
     protected virtual void OnEnable()
     {
+        LoadAssets();
         this.MMEventStartListening<DralaLioClientEvent>();
     }
 

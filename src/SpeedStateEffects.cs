@@ -57,7 +57,7 @@ public class SpeedStateEffects : MonoBehaviour
     {
         var player = componentManager as PlayerItemClient;
         // Immobile players lose all speed visuals but keep the stored state, which is applied
-        // again when leaving HIT.
+        // again when leaving HIT for another state; the glow comes back when leaving IMMOBILE.
         if (player.StateManager.GetStateMachine().CurrentState == PlayerState.IMMOBILE)
         {
             ballGlow.enabled = false;
@@ -69,9 +69,13 @@ public class SpeedStateEffects : MonoBehaviour
                 speedTrail.emitting = false;
             }
         }
-        if (player.StateManager.GetStateMachine().PreviousState == PlayerState.HIT)
+        else if (player.StateManager.GetStateMachine().PreviousState == PlayerState.HIT)
         {
             UpdateSpeedWaveColors(speedState);
+        }
+        if (player.StateManager.GetStateMachine().PreviousState == PlayerState.IMMOBILE)
+        {
+            ballGlow.enabled = true;
         }
 
     }

@@ -27,8 +27,9 @@ public class StaticZap : MonoBehaviour
         var middle = origin + direction / 2f;
         transform.position = middle;
 
-        // Measured around world up, so any height difference does not tilt the object.
-        var angle = Vector3.SignedAngle(Vector3.forward, direction, Vector3.up);
+        // Measured on the ground plane around world up, so any height difference neither tilts
+        // the object nor changes its heading.
+        var angle = Vector3.SignedAngle(Vector3.forward, new Vector3(direction.x, 0f, direction.z), Vector3.up);
         transform.eulerAngles = new Vector3(0f, angle, 0f);
     }
 

@@ -220,6 +220,11 @@ public class CrowdCameraSoundTests : EngineTest
         Assert.Equal((new Vector3(-3f, 0f, 0f) + player) / 2f, zap.position);
         Assert.Equal(Yaw(new Vector3(-3f, 0f, 0f), player), Mathf.DeltaAngle(0f, zap.eulerAngles.y), 2);
         Assert.Equal(45f, ball.GetComponentInChildren<TrailOrientation>().transform.eulerAngles.y, 2);
+
+        // From higher up, the zap keeps the same heading.
+        zap.GetComponent<StaticZap>().origin = new Vector3(-3f, 4f, 0f);
+        Run(session, 1);
+        Assert.Equal(Yaw(new Vector3(-3f, 0f, 0f), level.PlayersItem[1].transform.position), Mathf.DeltaAngle(0f, zap.eulerAngles.y), 2);
     }
 
     [Fact]
@@ -231,6 +236,12 @@ public class CrowdCameraSoundTests : EngineTest
         Assert.InRange(lawn.vertexCount / 3, 12 * 8, 12 * 13);
         Assert.Equal(-5.05f, lawn.vertices.Min(v => v.x), 2);
         Assert.True(lawn.vertices.Max(v => v.x) < 1.3f);
+
+        // A lawn built higher up keeps its blades at its own height: 0.3 tall.
+        GameObject raised = Named("Lawn");
+        raised.transform.position = new Vector3(0f, 2f, 0f);
+        raised.GetComponent<GrassInstancer>().GeneratePositions();
+        Assert.Equal(0.3f, raised.GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y), 3);
     }
 
     [Fact]

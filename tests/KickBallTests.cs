@@ -102,6 +102,18 @@ public class KickBallTests : EngineTest
         Assert.Equal(2f, shaker.CurrentAmplitude);
         Assert.True(Played("play event:/FxManagerClient/interKickSoundEvent"));
         Assert.False(circle.gameObject.activeInHierarchy);
+
+        // A ring with no sequencers plays its animator: when one of two players aiming at the ball leaves it, the
+        // ring shows again in the other's colour.
+        BallRing ring = circle.GetComponentInParent<BallRing>();
+        Animator ringAnimator = ring.gameObject.AddComponent<Animator>();
+        Parts.Set(ring, "animator", ringAnimator);
+        Parts.Set(ring, "showSequencer", null);
+        Parts.Set(ring, "hideSequencer", null);
+        Run("server kick 0 Available Ball 1", "server kick 1 Available Ball 1");
+        Run("server kick 0 Null");
+        Assert.Equal(level.Players[1].SetupData.colorPalette.ringColor, circle.color);
+        Assert.True(ringAnimator.GetCurrentAnimatorStateInfo(0).IsName("ShowRing"));
     }
 
     [Fact]
@@ -130,6 +142,15 @@ public class KickBallTests : EngineTest
         }
         Assert.Equal(2, pad.VibrationCount);
         Assert.Contains(RuntimeManager.ParameterSets, p => p.Event == "event:/SoundManager/impactWallSoundEvent" && p.Name == "Force" && p.Value == 4f);
+
+        // A disabled rumble leaves the pad still; events for a ball already released change nothing.
+        level.Players[0].PlayerItem.GetComponentInChildren<HDRumbleController>().enabled = false;
+        Run("server BallCollisionEvent 0 1 3", "server ball 1 -");
+        Assert.Equal(2, pad.VibrationCount);
+        foreach (string line in new[] { "ImpactEvent 1 0 0,0,0 0", "WallCollisionEvent 1 0 3", "BallCollisionEvent 1 0 3", "InvincibleImpact 1 0" })
+        {
+            session.Server.Send(line);
+        }
     }
 
     [Fact]

@@ -171,6 +171,12 @@ public class PlayerViewTests : EngineTest
         Assert.Equal(0.01f, fx.shield.transform.localScale.x, 3);
         Assert.False(speed.trailLeft.emitting);
         Assert.Single(shakes.Events);
+
+        // Alive again, and enabled again, a player that is not invincible shows no shield.
+        Type(session, "server player 0 IsAlive=0");
+        session.Server.Send("player 0 IsAlive=1");
+        FramesUntil(session, () => player.gameObject.activeSelf);
+        Assert.Equal(0.01f, fx.shield.transform.localScale.x, 3);
     }
 
     [Fact]
@@ -254,6 +260,13 @@ public class PlayerViewTests : EngineTest
         // A released ball is dropped as a target; in the tutorial fight the line goes to the other player, and turns solid within kick range.
         Shapes.Line line = player.PlayerTargetIndicator.GetComponent<Shapes.Line>();
         Type(session, "server ball 1 0,0,2");
+        // The line ends at the ball whatever the ball's own scale.
+        Vector3 lineStart = line.Start;
+        BallItemState huge = session.Server.Balls[1];
+        huge.LocalScale = new Vector3(2f, 2f, 2f);
+        session.Server.Balls[1] = huge;
+        Frames(session, 8);
+        Assert.Equal(lineStart, line.Start);
         Type(session, "server ball 1 -");
         Type(session, "server StartTutoFight");
         Assert.True(line.enabled);

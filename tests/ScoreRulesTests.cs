@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -116,6 +117,18 @@ public class ScoreRulesTests : EngineTest
     }
 
     [Fact]
+    public void InATieBreakerPointsPastTheLastExtraDotStopOnIt()
+    {
+        session = new Session(log = new StringWriter());
+        session.Frame(0.02f);
+        session.Run("server UpdateIsTieBreaker 1 0,1");
+        Run(60);
+        // The goal is dot 5 and a tie-breaker adds three more: nine points end on dot 8.
+        Run(300, "server UpdateScore 0:0,1:9 RoundCalcul");
+        Assert.Equal(9, Panel(ScorePanelManager.Instance, 1).score);
+    }
+
+    [Fact]
     public void S2_VotesArePlacedTheWinnerIsFlashedAndTheVotedLevelIsBuilt()
     {
         Start();
@@ -207,6 +220,16 @@ public class ScoreRulesTests : EngineTest
         Assert.True(ghost.model.activeSelf);
         Assert.Same(one, ghost.target);
         Assert.True(Played("play event:/JinxGhostClient/spawnSound"));
+        // The ghost's model flies to its target and the chase ends there.
+        ghost.animationSpeed = 10f;
+        IEnumerator chase = ghost.ZoomToTarget();
+        int steps = 0;
+        while (steps < 500 && chase.MoveNext())
+        {
+            steps++;
+        }
+        Assert.True(steps < 500);
+        Assert.True(Vector3.Distance(ghost.model.transform.position, one.transform.position) <= 0.5f);
         Run(2, "server HotPotato_HideGhost");
         Assert.False(ghost.model.activeSelf);
         Assert.True(Played("play event:/JinxGhostClient/hauntSound"));

@@ -57,11 +57,11 @@ namespace DralaLio.BallComponent
             base.HideRing(color);
 
             // While other colors remain, switches to the last one and shows again instead of
-            // hiding. This path always uses showSequencer, so it must be assigned.
+            // hiding.
             if (avalaibleColors.Count > 0)
             {
                 ChangeRingColor(avalaibleColors[avalaibleColors.Count - 1]);
-                showSequencer.Play();
+                ShowRing(true);
             }
             else
             {
@@ -74,6 +74,7 @@ namespace DralaLio.BallComponent
                 else
                 {
                     animator.Play(hideAnimName);
+                    hidden = true;
                 }
             }
         }
@@ -89,6 +90,7 @@ namespace DralaLio.BallComponent
             else
             {
                 animator.Play(hideAnimName);
+                hidden = true;
             }
         }
         

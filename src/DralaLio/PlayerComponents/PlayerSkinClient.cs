@@ -9,6 +9,11 @@ namespace DralaLio.PlayerComponents{
         private PlayerItemClient _playerItem;
         
         [ContextMenu("Update with texture")]
+        public void Init()
+        {
+            Init(PlayerItem.Team);
+        }
+
         public void Init(Team team)
         {
             // Base skin is applied first so the team highlight and test data overwrite it.

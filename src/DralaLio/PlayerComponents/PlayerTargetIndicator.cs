@@ -185,13 +185,14 @@ namespace DralaLio.PlayerComponents
 
             var closestBall = sortedByClosest[0];
             var distance = (closestBall.transform.position - transform.position).magnitude;
-            // A candidate within 0.05 units counts as this object and the next one is taken, but
-            // the range check below still uses the first one's distance.
+            // A candidate within 0.05 units counts as this object and the next one is taken, with
+            // its own distance for the range check below.
             if (distance < 0.05)
             {
                 if (sortedByClosest.Length <= 1)
                     return;
                 closestBall = sortedByClosest[1];
+                distance = (closestBall.transform.position - transform.position).magnitude;
             }
             
             if (distance > ballDetectionRange)
@@ -286,9 +287,9 @@ namespace DralaLio.PlayerComponents
             Vector3 end = Vector3.zero;
             if (targetBall != null)
             {
-                // Target point is expressed relative to this object; with no target it stays at
-                // the origin.
-                end = -targetBall.transform.InverseTransformPoint(transform.position);
+                // Target point is the world offset from this object, whatever the target's own
+                // rotation or scale; with no target it stays at the origin.
+                end = targetBall.position - transform.position;
             }
 
             end.y -= lineHeight;

@@ -49,8 +49,9 @@ namespace DralaLio.UI
             switch (dralaLioEvent.EventType)
             {
                 case DralaLioEventTypes.StartingCountdownBegin:
-                    // A second countdown event overwrites the stored handle, and the earlier
-                    // coroutine can then no longer be stopped.
+                    // A second countdown event stops the earlier coroutine before its handle is
+                    // replaced.
+                    StopShowTipCoroutine();
                     showTipCoroutine = StartCoroutine(ShowTips());
                     break;
 

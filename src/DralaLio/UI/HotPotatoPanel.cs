@@ -14,11 +14,18 @@ namespace DralaLio.UI
     {
         public Image icon;
 
+        private Tween bumpTween;
+
         public void UpdateIcon(Sprite newIcon)
         {
             icon.sprite = newIcon;
-            // Repeated calls start new scale tweens without killing older ones.
-            transform.DOScale(1.1f, 0.2f).SetLoops(2, LoopType.Yoyo);
+            // A bump still running is completed first, so the new one starts from the original
+            // scale.
+            if (bumpTween != null && bumpTween.IsActive())
+            {
+                bumpTween.Kill(true);
+            }
+            bumpTween = transform.DOScale(1.1f, 0.2f).SetLoops(2, LoopType.Yoyo);
         }
     }
 }

@@ -125,8 +125,10 @@ namespace DralaLio.UI
             CountdownText.gameObject.SetActive(false);
             Transform parent = mainDisplayCanvas.transform;
 
-            // The previous presentation is not destroyed here, so repeated calls leave the old
-            // instances deactivated under the canvas.
+            if(rulePresentation != null)
+            {
+                Destroy(rulePresentation.gameObject);
+            }
             rulePresentation = Instantiate(extraTime, parent);
 
             // Waits for the presentation to finish before the 10 second extra-time countdown
@@ -153,6 +155,10 @@ namespace DralaLio.UI
 
             Transform parent = mainDisplayCanvas.transform;
 
+            if(rulePresentation != null)
+            {
+                Destroy(rulePresentation.gameObject);
+            }
             rulePresentation = Instantiate(rainbowBall, parent);
 
             yield return StartCoroutine(rulePresentation.DisplayCoroutine());

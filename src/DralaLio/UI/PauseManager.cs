@@ -73,7 +73,10 @@ namespace DralaLio.UI
             t = Time.time;
 
             // The listeners are added before the slider values are set, so setting the values
-            // below also fires them and updates the fill images.
+            // below also fires them and updates the fill images. Each is removed first, so
+            // repeated openings keep one of each.
+            sfxVolumeSlider.onValueChanged.RemoveListener(OnSFXVolumeChanged);
+            musicVolumeSlider.onValueChanged.RemoveListener(OnMusicVolumeChanged);
             sfxVolumeSlider.onValueChanged.AddListener(OnSFXVolumeChanged);
             musicVolumeSlider.onValueChanged.AddListener(OnMusicVolumeChanged);
 

@@ -705,7 +705,11 @@ namespace DralaLio.UI
                             IdolSlider.value +=
                                 (1f / SingletonMB<GameType>.Instance.gameModeData.roundMaxScore);
                             RuntimeManager.StudioSystem.setParameterByName("Idol Gauge Fill", IdolSlider.value);
-                            SingletonMB<SoundManagerDralaLio>.Instance.soundPlayer.PlaySound(idolSound.Guid, true);
+                            // Silent once everybody has died.
+                            if (!muteIdol)
+                            {
+                                SingletonMB<SoundManagerDralaLio>.Instance.soundPlayer.PlaySound(idolSound.Guid, true);
+                            }
                             MMCameraShakeEvent.Trigger(SingletonMB<GameType>.Instance.gameGeneralData.shakeOnKillDuration,
                                 SingletonMB<GameType>.Instance.gameGeneralData.shakeOnKillAmplitude * IdolSlider.value * 0.66f,
                                 SingletonMB<GameType>.Instance.gameGeneralData.shakeOnKillFrequency);

@@ -209,7 +209,7 @@ namespace DralaLio.UI
 	        var lastRevealedPoint = scoreBoardPoints[maxScore];
 	        
 	        if (score < maxScore || LevelManagerClient.Instance.isTieBreaker ) {
-		        lastRevealedPoint = scoreBoardPoints[score];
+		        lastRevealedPoint = scoreBoardPoints[Mathf.Min(score, scoreBoardPoints.Count - 1)];
 	        }
 	        var lastRevealedPointTransform = lastRevealedPoint.GetComponent<RectTransform>();
 	        
@@ -241,11 +241,11 @@ namespace DralaLio.UI
 	        for (var i = 0; i < points; i++) {
 		        SoundPlayer.PlaySound( gainPointSoundEvent, ref gainPointIterationId, iteration++);
 		        yield return StartCoroutine(MoveForward());
-		        if (score < maxScore || LevelManagerClient.Instance.isTieBreaker) {
+		        if (score < maxScore || LevelManagerClient.Instance.isTieBreaker && score < scoreBoardPoints.Count - 1) {
 			        scoreBoardPoints[score].SteppedOn();
 		        }
 		        else {
-			        scoreBoardPoints[maxScore].LandedOn();
+			        scoreBoardPoints[Mathf.Min(score, scoreBoardPoints.Count - 1)].LandedOn();
 			        score += points - (i+1);
 			        break;
 		        }

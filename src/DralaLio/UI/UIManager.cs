@@ -89,7 +89,6 @@ namespace DralaLio.UI
             gameModeData = GameType.Instance.gameModeData;
             gameGeneralData = GameType.Instance.gameGeneralData;
             canOpenPauseMenu = false;
-            LoadAssets();
         }
 
         private void Start()
@@ -566,16 +565,6 @@ namespace DralaLio.UI
                     }
                 }
 
-                if (UICountDown.Instance != null)
-                {
-                    LevelManagerClient.Instance.GetComponent<SoundPlayer>().PauseTimer(false);
-                }
-
-                if (FxManagerClient.Instance != null)
-                {
-                    FxManagerClient.Instance.PauseTimer(false);
-                }
-
                 DOTween.To(() => postProcessVolume.weight, x => postProcessVolume.weight = x, 0f, transitionTime)
                     .SetUpdate(true);
             }
@@ -590,6 +579,17 @@ namespace DralaLio.UI
                 yield return new WaitForSeconds(0.1f);
             }
 
+            // The timers paused on opening resume whichever way the menu closes.
+            if (UICountDown.Instance != null)
+            {
+                LevelManagerClient.Instance.GetComponent<SoundPlayer>().PauseTimer(false);
+            }
+
+            if (FxManagerClient.Instance != null)
+            {
+                FxManagerClient.Instance.PauseTimer(false);
+            }
+
             // Clearing unpausing before timeScale returns to 1 re-enables TogglePauseMenu and lets
             // PauseGame(false) resume play.
             unpausing = false;
@@ -601,12 +601,13 @@ namespace DralaLio.UI
 
         protected virtual void OnEnable()
         {
+            LoadAssets();
             this.MMEventStartListening<DralaLioClientEvent>();
         }
 
         protected virtual void OnDisable()
         {
-            // The alert asset loaded in Initialize is released here.
+            // The alert asset loaded in OnEnable is released here.
             _spawnAlertAssetRef.ReleaseAsset();
             this.MMEventStopListening<DralaLioClientEvent>();
             if (Application.platform == RuntimePlatform.OSXPlayer ||
