@@ -143,7 +143,7 @@ public class KickBallTests : EngineTest
         Assert.Equal(2, pad.VibrationCount);
         Assert.Contains(RuntimeManager.ParameterSets, p => p.Event == "event:/SoundManager/impactWallSoundEvent" && p.Name == "Force" && p.Value == 4f);
 
-        // A disabled rumble leaves the pad still; events for a ball already released change nothing.
+        // A disabled rumble leaves the pad still; events for a ball already released throw nothing.
         level.Players[0].PlayerItem.GetComponentInChildren<HDRumbleController>().enabled = false;
         Run("server BallCollisionEvent 0 1 3", "server ball 1 -");
         Assert.Equal(2, pad.VibrationCount);

@@ -123,7 +123,7 @@ public class ScoreRulesTests : EngineTest
         session.Frame(0.02f);
         session.Run("server UpdateIsTieBreaker 1 0,1");
         Run(60);
-        // The goal is dot 5 and a tie-breaker adds three more: nine points end on dot 8.
+        // The goal is dot 5 and a tie-breaker adds three more (the last is dot 8): nine points go past it without a throw.
         Run(300, "server UpdateScore 0:0,1:9 RoundCalcul");
         Assert.Equal(9, Panel(ScorePanelManager.Instance, 1).score);
     }
