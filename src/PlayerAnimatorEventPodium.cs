@@ -6,12 +6,11 @@ using UnityEngine;
 /// </summary>
 public class PlayerAnimatorEventPodium : MonoBehaviour
 {
-    private PlayerPodium playerItem;
+    private PlayerPodium playerPodium;
 
     public void PlayFootStep()
     {
-        var manager = GetPlayerComponentManager();
-        manager.PlayFootStepSound();
+        GetPlayerComponentManager().PlayFootStepSound();
     }
 
     /// <summary>
@@ -19,10 +18,10 @@ public class PlayerAnimatorEventPodium : MonoBehaviour
     /// </summary>
     public PlayerPodium GetPlayerComponentManager()
     {
-        if (playerItem == null)
+        if (playerPodium == null)
         {
-            playerItem = GetComponentInParent<PlayerPodium>();
+            playerPodium = GetComponentInParent<PlayerPodium>();
         }
-        return playerItem;
+        return playerPodium;
     }
 }

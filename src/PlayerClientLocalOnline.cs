@@ -11,7 +11,7 @@ public class PlayerClientLocalOnline : PlayerClientLocal
     /// Ring buffer of 40 ticks keyed by TickId % 40; pre-filled so lookups never miss.
     /// </summary>
     private Dictionary<uint, TickInput> inputs = new(40);
-    private List<TickInput> temp = new();
+    private List<TickInput> inputsToSend = new();
     public PlayerClientLocalOnline(LevelManagerClient manager, byte playerId, string playerName, PlayerSetupData playerSetupData) : base(manager, playerId, playerName, playerSetupData, 0)
     {
         for (uint i = 0; i < 40; i++)
@@ -24,7 +24,7 @@ public class PlayerClientLocalOnline : PlayerClientLocal
         inputs[Manager.TickId % 40] = ThisTickInput;
         base.Tick(0);
 
-        temp.Clear();
+        inputsToSend.Clear();
 
         uint lastState = Manager.LastStateReceivedId;
         uint thisTick = Manager.TickId;
@@ -32,7 +32,7 @@ public class PlayerClientLocalOnline : PlayerClientLocal
         // The server is up to date, so only the current input goes.
         if (lastState >= thisTick)
         {
-            temp.Add(ThisTickInput);
+            inputsToSend.Add(ThisTickInput);
         }
         else
         {
@@ -41,10 +41,10 @@ public class PlayerClientLocalOnline : PlayerClientLocal
             for (uint i = thisTick; i > Mathf.Max(lastState, (int)(thisTick - 40)); i--)
             {
                 TickInput oldInput = inputs[i % 40];
-                temp.Add(oldInput);
+                inputsToSend.Add(oldInput);
             }
         }
 
-        Manager.Sender.SendInputs(Manager.TickId, temp.ToArray());
+        Manager.Sender.SendInputs(Manager.TickId, inputsToSend.ToArray());
     }
 }

@@ -183,9 +183,9 @@ public class PlayerFXManager : FXManager
         kickFx.Play();
     }
 
-    private void ToggleStunEmission(bool b)
+    private void ToggleStunEmission(bool active)
     {
-        if (b)
+        if (active)
         {
             stunRings.gameObject.SetActive(true);
 

@@ -26,7 +26,7 @@ public class PlayerKickClient : MonoBehaviour
 
     private PlayerItemClient _playerItem;
 
-    private ComponentManagerClient targetBall;
+    private ComponentManagerClient target;
 
     private Color aimColor;
     private Color ringColor;
@@ -46,8 +46,6 @@ public class PlayerKickClient : MonoBehaviour
 
     private void OnStateChange()
     {
-        PlayerState currentState = _playerItem.StateManager.GetStateMachine().CurrentState;
-        PlayerState previousState = _playerItem.StateManager.GetStateMachine().PreviousState;
     }
 
     private void OnDestroy()
@@ -101,9 +99,9 @@ public class PlayerKickClient : MonoBehaviour
         
         if(playerKickState.TargetBallType == (byte)ComponentType.Player)
         {
-            if(LevelManagerClient.Instance.Players.TryGetValue(playerKickState.TargetBallId, out PlayerClient playerComponentManager))
+            if(LevelManagerClient.Instance.Players.TryGetValue(playerKickState.TargetBallId, out PlayerClient player))
             {
-                targetComponentManager = playerComponentManager.PlayerItem;
+                targetComponentManager = player.PlayerItem;
             }
             
         } else if(playerKickState.TargetBallType == (byte)ComponentType.Ball)
@@ -242,15 +240,15 @@ public class PlayerKickClient : MonoBehaviour
     /// </summary>
     public void UpdateTarget(ComponentManagerClient newTarget)
     {
-        if (newTarget == targetBall)
+        if (newTarget == target)
         {
             UpdateRing();
             return;
         }
 
-        if (targetBall != null)
+        if (target != null)
         {
-            targetBall.Ring.HideRing(ringColor);
+            target.Ring.HideRing(ringColor);
 
             if (newTarget == null)
             {
@@ -258,7 +256,7 @@ public class PlayerKickClient : MonoBehaviour
             }
         }
 
-        targetBall = newTarget;
+        target = newTarget;
         UpdateRing(true);
     }
 
@@ -268,9 +266,9 @@ public class PlayerKickClient : MonoBehaviour
     /// </summary>
     private void UpdateRing(bool newTarget = false)
     {
-        if (targetBall != null)
+        if (target != null)
         {
-            var ring = targetBall.Ring;
+            var ring = target.Ring;
             ring.ShowRing(newTarget);
 
             if(newTarget)

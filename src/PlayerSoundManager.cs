@@ -100,9 +100,9 @@ using UnityEngine;
             soundPlayer.PlaySound(fallingSoundEvent, true);
         }
 
-        private void OnFreezeChanged(bool actvate)
+        private void OnFreezeChanged(bool freeze)
         {
-            if (actvate)
+            if (freeze)
             {
                 PlayFreezeSound();
             }

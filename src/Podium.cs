@@ -69,22 +69,22 @@ public class Podium : SingletonMB<Podium>
         }
         else
         {
-            List<PlayerMatchInfo> player = SingletonMB<MatchInfoHolder>.Instance.GetMatchInfo().PlayersInfos;
+            List<PlayerMatchInfo> players = SingletonMB<MatchInfoHolder>.Instance.GetMatchInfo().PlayersInfos;
             byte[] finalOrder = SingletonMB<MatchInfoHolder>.Instance.FinalOrder;
             List<PlayerSetupData> orderedPlayers = new List<PlayerSetupData>();
 
             // Seeded with the first player so the lookup below always has a value; if an id in
             // FinalOrder matches no player, the previous match is reused.
-            PlayerMatchInfo playerMatchInfo = player[0];
+            PlayerMatchInfo playerMatchInfo = players[0];
             // FinalOrder lists player ids from first place to last, so orderedPlayers ends up in
             // rank order.
             foreach (byte Id in finalOrder)
             {
-                for (var j = 0; j < player.Count; j++)
+                for (var j = 0; j < players.Count; j++)
                 {
-                    if (player[j].PlayerId == Id)
+                    if (players[j].PlayerId == Id)
                     {
-                        playerMatchInfo = player[j];
+                        playerMatchInfo = players[j];
                         break;
                     }
                 }
@@ -126,7 +126,7 @@ public class Podium : SingletonMB<Podium>
     /// </summary>
     public string GiveReward()
     {
-        List<PlayerMatchInfo> player = SingletonMB<MatchInfoHolder>.Instance.GetMatchInfo().PlayersInfos;
+        List<PlayerMatchInfo> players = SingletonMB<MatchInfoHolder>.Instance.GetMatchInfo().PlayersInfos;
         byte[] finalOrder = SingletonMB<MatchInfoHolder>.Instance.FinalOrder;
         int playerRank = 0;
 
@@ -136,7 +136,7 @@ public class Podium : SingletonMB<Podium>
         {
           // Indexes PlayersInfos by player id, which assumes the list position matches each
           // player's id.
-          if(!player[Id].isBot && !player[Id].isReplacementBot)
+          if(!players[Id].isBot && !players[Id].isReplacementBot)
           {
               break;
           }
@@ -179,11 +179,11 @@ public class Podium : SingletonMB<Podium>
     /// </summary>
     public string GenerateReward(int rank)
     {
-        MultiplayerGameMode ctfGameMode = SingletonMB<GameType>.Instance.gameModeData.multiplayerGameMode;
+        MultiplayerGameMode gameMode = SingletonMB<GameType>.Instance.gameModeData.multiplayerGameMode;
 
         if (SingletonMB<GameType>.Instance.isRandom)
         {
-            ctfGameMode = MultiplayerGameMode.Random;
+            gameMode = MultiplayerGameMode.Random;
         }
         
         BotLevel difficulty = SingletonMB<GameType>.Instance.botLevel;
@@ -194,7 +194,7 @@ public class Podium : SingletonMB<Podium>
         
         if(difficulty == BotLevel.Easy)
         {
-            medalValue = GetMedalFor(BotLevel.Easy, ctfGameMode);
+            medalValue = GetMedalFor(BotLevel.Easy, gameMode);
             
             if(rank < medalValue)
             {
@@ -205,13 +205,13 @@ public class Podium : SingletonMB<Podium>
             }
         }else
         {
-            score += GetMedalFor(BotLevel.Easy, ctfGameMode).ToString();
+            score += GetMedalFor(BotLevel.Easy, gameMode).ToString();
         }
 
         // Beating Medium also credits Easy. With stored "23" and rank 1, the result becomes "11".
         if (difficulty == BotLevel.Medium)
         {
-            medalValue = GetMedalFor(BotLevel.Medium, ctfGameMode);
+            medalValue = GetMedalFor(BotLevel.Medium, gameMode);
             
             if(rank < medalValue)
             {
@@ -238,14 +238,14 @@ public class Podium : SingletonMB<Podium>
             }
         }else
         {
-            score += GetMedalFor(BotLevel.Medium, ctfGameMode).ToString();
+            score += GetMedalFor(BotLevel.Medium, gameMode).ToString();
         }
         
         // Winning or placing on Bozo caps the Easy and Medium digits at the Bozo result. With
         // stored "23" and rank 1, the result becomes "111".
         if (difficulty == BotLevel.Bozo)
         {
-            medalValue = GetMedalFor(BotLevel.Bozo, ctfGameMode);
+            medalValue = GetMedalFor(BotLevel.Bozo, gameMode);
             
             if(rank < medalValue)
             {
@@ -279,7 +279,7 @@ public class Podium : SingletonMB<Podium>
             }
         }else
         {
-            score += GetMedalFor(BotLevel.Bozo, ctfGameMode).ToString();
+            score += GetMedalFor(BotLevel.Bozo, gameMode).ToString();
         }
 
         return score;
@@ -291,18 +291,18 @@ public class Podium : SingletonMB<Podium>
     /// </summary>
     public int GetMedalFor(BotLevel difficulty, MultiplayerGameMode mode)
     {
-        string scoreKey = PlayerPrefs.GetString(mode.ToString());
+        string savedMedals = PlayerPrefs.GetString(mode.ToString());
 
-        if (scoreKey == "")
+        if (savedMedals == "")
         {
             // With no saved value, every difficulty counts as 3, meaning no medal yet.
-            scoreKey = "333";
+            savedMedals = "333";
         }
 
         // If TryParse fails, it sets medal to 0, so the 3 here does not survive a bad character.
         int medal = 3;
         
-        int.TryParse(scoreKey.Substring((int)difficulty,1), out medal);
+        int.TryParse(savedMedals.Substring((int)difficulty,1), out medal);
 
         return medal;
     }
@@ -438,8 +438,6 @@ public class Podium : SingletonMB<Podium>
 
     private void PlacePlayers(List<PlayerSetupData> playersInOrder)
     {
-        var players = new List<PlayerPodium>();
-
         // Needs at least as many entries in positions as there are players; the index i is the
         // rank passed to each podium player.
         for (byte i = 0; i < playersInOrder.Count; i++)
@@ -447,8 +445,6 @@ public class Podium : SingletonMB<Podium>
             PlayerPodium player = Instantiate(playerPref, positions[i].position, Quaternion.identity)
                 .GetComponent<PlayerPodium>();
             player.Init(i, playersInOrder[i]);
-
-            players.Add(player);
         }
     }
 

@@ -50,11 +50,11 @@ public class PropManager : MonoBehaviour
       // CheckIfWearing matches on.
       GameObject prop = GameObject.Instantiate(duplicatedObject);
       
-      PropTexture propT = prop.GetComponent<PropTexture>();
+      PropTexture propTexture = prop.GetComponent<PropTexture>();
 
       // change prop texture
-      if(propT != null){
-         propT.SetRandomTexture();
+      if(propTexture != null){
+         propTexture.SetRandomTexture();
       }
       return prop;
    }
@@ -65,8 +65,6 @@ public class PropManager : MonoBehaviour
    // Checks if there is already the equivalet prop in the holder
    // depending on the name
    public static bool CheckIfWearing(GameObject prop, Transform propHolder){
-      string propName = prop.name;
-
       // if there is already a prop in the holder
       foreach(Transform child in propHolder)
       {
@@ -83,8 +81,6 @@ public class PropManager : MonoBehaviour
 
    // Gets worn item
    public static GameObject GetWornItemFromOriginalNameReference(GameObject prop, Transform propHolder){
-      string propName = prop.name;
-
       // if there is already a prop in the holder
       foreach(Transform child in propHolder)
       {

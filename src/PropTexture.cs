@@ -21,10 +21,10 @@ public class PropTexture : MonoBehaviour
     if (texturePack == null){
       return;
     }
-    Texture tTexture = texturePack.GetRandomTexture();
-    if(tTexture != null){
+    Texture texture = texturePack.GetRandomTexture();
+    if(texture != null){
       // change renderer material texture
-      Renderer().material.SetTexture("_MainTex", tTexture);
+      Renderer().material.SetTexture("_MainTex", texture);
     }
   }
 

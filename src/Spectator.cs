@@ -152,12 +152,8 @@ public class Spectator : MonoBehaviour
         
 
         Vector3 localEulerAngles = transform.localEulerAngles;
-        float newRotation = 0;
         // Same sign flip as the smooth turn, applied at once.
-        newRotation = -targetAngle;
-
-     
-        localEulerAngles.y = newRotation;
+        localEulerAngles.y = -targetAngle;
         transform.localEulerAngles = localEulerAngles;
     }
     
@@ -172,12 +168,12 @@ public class Spectator : MonoBehaviour
             LookAtTargetInstant();
     }
 
-    public void SetFavourite(PlayerItemClient pd)
+    public void SetFavourite(PlayerItemClient player)
     {
-        favourite = pd;
+        favourite = player;
         // No snap here, so the spectator turns toward the favourite gradually (Update drives
         // lookAtTarget).
-        SetTarget(pd.transform, false);
+        SetTarget(player.transform, false);
     }
 
     public void SetHome(SpectatorLocation home)
@@ -289,8 +285,7 @@ public class Spectator : MonoBehaviour
 
     void NewIdle(bool crossfade = true)
     {
-        AnimatorOverrideController animatorOverrideController = GetAnimatorOverrideController();
-        animatorOverrideController["Idle"] = data.GetRandomIdleClip();
+        GetAnimatorOverrideController()["Idle"] = data.GetRandomIdleClip();
         Idle(crossfade);
     }
 
@@ -320,9 +315,8 @@ public class Spectator : MonoBehaviour
 
     IEnumerator CheerWithDelay(float delay, float duration = 2.5f)
     {
-        AnimatorOverrideController animatorOverrideController = GetAnimatorOverrideController();
         // The clip is swapped before the delay so it is in place when the crossfade starts.
-        animatorOverrideController["Cheer"] = data.GetRandomCheerClip();
+        GetAnimatorOverrideController()["Cheer"] = data.GetRandomCheerClip();
         yield return new WaitForSeconds(delay);
         // cheerAnimationnames must be non-empty, or indexing throws.
         int cheerid = UnityEngine.Random.Range(0, cheerAnimationnames.Count);

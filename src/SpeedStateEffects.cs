@@ -151,7 +151,7 @@ public class SpeedStateEffects : MonoBehaviour
     /// The renderer, mesh filter and game data are fetched lazily because this can run from
     /// OnEnable before Start has cached them.
     /// </summary>
-    private void SetTrailAndWave(int priority)
+    private void SetTrailAndWave(int tier)
     {
         if (gameGeneralData == null)
         {
@@ -173,21 +173,21 @@ public class SpeedStateEffects : MonoBehaviour
 
         if (speedTrail != null)
         {
-            speedTrail.material.SetColor("_Color", gameGeneralData.speedWaveColors[priority]);
+            speedTrail.material.SetColor("_Color", gameGeneralData.speedWaveColors[tier]);
         }
         
         // Accessing material creates a per-instance copy, so the changes below affect only this
         // object.
         var mat = speedWaveRenderer.material;
 
-        trailLeft.startColor = gameGeneralData.speedTrailColors[priority];
-        trailLeft.endColor = gameGeneralData.speedTrailColors[priority];
-        trailRight.startColor = gameGeneralData.speedTrailColors[priority];
-        trailRight.endColor = gameGeneralData.speedTrailColors[priority];
+        trailLeft.startColor = gameGeneralData.speedTrailColors[tier];
+        trailLeft.endColor = gameGeneralData.speedTrailColors[tier];
+        trailRight.startColor = gameGeneralData.speedTrailColors[tier];
+        trailRight.endColor = gameGeneralData.speedTrailColors[tier];
 
-        speedWaveMeshFilter.mesh = gameGeneralData.speedWaveMeshes[priority];
-        mat.SetColor("Color_68D2D97F", gameGeneralData.speedWaveColors[priority]);
-        mat.SetFloat("Vector1_Speed", gameGeneralData.speedWaveScrollSpeeds[priority]);
-        mat.SetColor("_EmissionColor", gameGeneralData.speedWaveEmission[priority]);
+        speedWaveMeshFilter.mesh = gameGeneralData.speedWaveMeshes[tier];
+        mat.SetColor("Color_68D2D97F", gameGeneralData.speedWaveColors[tier]);
+        mat.SetFloat("Vector1_Speed", gameGeneralData.speedWaveScrollSpeeds[tier]);
+        mat.SetColor("_EmissionColor", gameGeneralData.speedWaveEmission[tier]);
     }    
 }

@@ -34,11 +34,11 @@ public class SpikeBallSoundManager : BallSoundManager
         // physics step.
         if (componentManager.CurrentVelocity.magnitude >= 0.1f)
         {
-            float bSpeed = componentManager.CurrentVelocity.magnitude;
-            bSpeed = SingletonMB<GameType>.Instance.gamePhysicData.GetBallSpeedScaled(bSpeed);
+            float ballSpeed = componentManager.CurrentVelocity.magnitude;
+            ballSpeed = SingletonMB<GameType>.Instance.gamePhysicData.GetBallSpeedScaled(ballSpeed);
 
             // Deploy is sent as 1 or 0 alongside the scaled speed.
-            soundPlayer.PlayContiniousSound(ballRollingSoundEvent, ref currentSpeedId, bSpeed, ref isDeployId, isSpikeBallDeploy ? 1 : 0);
+            soundPlayer.PlayContiniousSound(ballRollingSoundEvent, ref currentSpeedId, ballSpeed, ref isDeployId, isSpikeBallDeploy ? 1 : 0);
         }
         else
         {
@@ -64,9 +64,7 @@ public class SpikeBallSoundManager : BallSoundManager
     {
         // Any speed state other than None counts as deployed; the deploy sound plays on every
         // change into a deployed state.
-        bool isSpikeBall = speedState != SpeedState.None;
-
-        isSpikeBallDeploy = isSpikeBall;
+        isSpikeBallDeploy = speedState != SpeedState.None;
         
         if (isSpikeBallDeploy)
         {

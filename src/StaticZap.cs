@@ -9,10 +9,10 @@ public class StaticZap : MonoBehaviour
     public Vector3 origin;
     public Transform target;
 
-    public void SetOriginAndTarget(Vector3 p1, Transform p2)
+    public void SetOriginAndTarget(Vector3 newOrigin, Transform newTarget)
     {
-        origin = p1;
-        target = p2;
+        origin = newOrigin;
+        target = newTarget;
 
         SetPosition();
     }
