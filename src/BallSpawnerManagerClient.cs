@@ -14,9 +14,9 @@ public class BallSpawnerManagerClient : SingletonMB<BallSpawnerManagerClient>
     {
         for (var i = 0; i < ballSpawners.Count; i++)
         {
-            BallSpawnerClient tileObject = ballSpawners[i];
+            BallSpawnerClient spawner = ballSpawners[i];
             // If two spawners share an id, the later one in the list replaces the earlier one.
-            BallSpawners[tileObject.Id] = tileObject;
+            BallSpawners[spawner.Id] = spawner;
         }
     }
 

@@ -16,9 +16,9 @@ public class BoneTracker : MonoBehaviour
     /// Only a flag, and it does not touch the GameObject; when inactive, the object stays where it
     /// last was.
     /// </summary>
-    public void SetActive(bool b)
+    public void SetActive(bool isActive)
     {
-        active = b;
+        active = isActive;
     }
 
     private void Update()

@@ -50,7 +50,7 @@ public class CameraStateController : MonoBehaviour, MMEventListener<DralaLioClie
     /// Never ends by itself; it runs until the coroutine is stopped or this object is disabled,
     /// shaking every 2 seconds.
     /// </summary>
-    public IEnumerator ConstanteZoom()
+    public IEnumerator ConstantShake()
     {
         while (true)
         {

@@ -14,20 +14,20 @@ public class ClientSenderOnline : IServiceGameClient
 
     public void PlayerJoined()
     {
-        GSPackets.GS_PlayerJoined p = new GSPackets.GS_PlayerJoined();
-        clientGS.Send(p, DeliveryMethod.ReliableOrdered);
+        GSPackets.GS_PlayerJoined packet = new GSPackets.GS_PlayerJoined();
+        clientGS.Send(packet, DeliveryMethod.ReliableOrdered);
     }
     public void RequestStart()
     {
-        GSPackets.GS_StartRequested p = new GSPackets.GS_StartRequested();
-        clientGS.Send(p, DeliveryMethod.ReliableOrdered);
+        GSPackets.GS_StartRequested packet = new GSPackets.GS_StartRequested();
+        clientGS.Send(packet, DeliveryMethod.ReliableOrdered);
     }
 
     public void TimeSyncRequest(uint timeMs)
     {
-        GSPackets.GS_TimeSyncRequest p = new GSPackets.GS_TimeSyncRequest();
-        p.TimeMs = timeMs;
-        clientGS.Send(p, DeliveryMethod.ReliableOrdered);
+        GSPackets.GS_TimeSyncRequest packet = new GSPackets.GS_TimeSyncRequest();
+        packet.TimeMs = timeMs;
+        clientGS.Send(packet, DeliveryMethod.ReliableOrdered);
     }
     /// <summary>
     /// The single-input overload does nothing here; only the batched overload sends.
@@ -43,13 +43,13 @@ public class ClientSenderOnline : IServiceGameClient
         {
             UnityEngine.Debug.Log("CC");
         }
-        GSPackets.GS_SendInputs p = new GSPackets.GS_SendInputs();
-        p.TickInputs = new TickInputs();
-        p.TickInputs.TickId = tickId;
-        p.TickInputs.Inputs = tickInputs;
+        GSPackets.GS_SendInputs packet = new GSPackets.GS_SendInputs();
+        packet.TickInputs = new TickInputs();
+        packet.TickInputs.TickId = tickId;
+        packet.TickInputs.Inputs = tickInputs;
 
         // Inputs go unreliable, so lost packets are not resent; joins, start requests and time
         // syncs go reliable and ordered.
-        clientGS.Send(p, DeliveryMethod.Unreliable);
+        clientGS.Send(packet, DeliveryMethod.Unreliable);
     }
 }

@@ -43,7 +43,7 @@ public abstract class ComponentManagerClient : MonoBehaviour
     /// <summary>
     /// The parameter is not used here; subclasses may read it.
     /// </summary>
-    public virtual void Reset(bool shiel= true)
+    public virtual void Reset(bool shield= true)
     {
         Ring.Reset();
         gameObject.SetActive(true);

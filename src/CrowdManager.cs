@@ -154,7 +154,7 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
         }
     }
 
-    public void AssignFavourites(List<PlayerItemClient> pds)
+    public void AssignFavourites(List<PlayerItemClient> players)
     {
 
 
@@ -163,9 +163,9 @@ public class CrowdManager : SingletonMB<CrowdManager>, MMEventListener<DralaLioC
         {
             // Players are dealt round-robin: 3 players give spectators favourites 0,1,2,0,1,2…; an
             // empty list throws.
-            spectator.SetFavourite(pds[index]);
+            spectator.SetFavourite(players[index]);
             index++;
-            index %= pds.Count;
+            index %= players.Count;
         }
 
 

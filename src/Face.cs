@@ -1,7 +1,6 @@
 using MoreMountains.Feedbacks;
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -27,19 +26,19 @@ public class Face : MonoBehaviour
     {
         get
         {
-            if (myPcm == null)
+            if (_playerItem == null)
             {
-                myPcm = GetComponentInParent<PlayerItemClient>();
+                _playerItem = GetComponentInParent<PlayerItemClient>();
             }
-            return myPcm;
+            return _playerItem;
         }
         set
         {
-            myPcm = value;
+            _playerItem = value;
         }
     }
 
-    private PlayerItemClient myPcm;
+    private PlayerItemClient _playerItem;
     private string baseExpression;
 
     private Material faceMat;
@@ -156,7 +155,7 @@ public class Face : MonoBehaviour
 
         FacialExpression expr = expressionSet[expressionId];
 
-        if (((Dictionary<string, Texture>)faceBank.eyesTextures).ContainsKey(expr.EyeID()) && ((Dictionary<string, Texture>)faceBank.mouthTextures).ContainsKey(expr.MouthID()))
+        if (faceBank.eyesTextures.ContainsKey(expr.EyeID()) && faceBank.mouthTextures.ContainsKey(expr.MouthID()))
         {
             if (flashExpressionRoutine != null)
             {
@@ -224,7 +223,7 @@ public class Face : MonoBehaviour
 
         FacialExpression expr = expressionSet[expressionId];
 
-        if (((Dictionary<string, Texture>)faceBank.eyesTextures).ContainsKey(expr.EyeID()) && ((Dictionary<string, Texture>)faceBank.mouthTextures).ContainsKey(expr.MouthID()))
+        if (faceBank.eyesTextures.ContainsKey(expr.EyeID()) && faceBank.mouthTextures.ContainsKey(expr.MouthID()))
         {
             // The base is set only after both textures are confirmed to exist, so a failed change
             // leaves it as it was.

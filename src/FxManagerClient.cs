@@ -42,7 +42,7 @@ public class FxManagerClient : SingletonMB<FxManagerClient>
     public void PlayPlayerSpawnFx(Vector3 position)
     {
         // The spawned object is never destroyed here, so the prefab must clean itself up.
-        GameObject SpawnEffect = Instantiate(this.SpawnEffect, position, Quaternion.identity);
+        Instantiate(SpawnEffect, position, Quaternion.identity);
     }
 
     public void KickShootEffect(Vector3 position)
@@ -53,9 +53,9 @@ public class FxManagerClient : SingletonMB<FxManagerClient>
     {
         // Instances are removed after two seconds, so the particle effect should finish within
         // that time.
-        ParticleSystem interkick_ = Instantiate(interKickFx, position, Quaternion.identity);
-        interkick_.Play();
-        Destroy(interkick_.gameObject, 2f);
+        ParticleSystem interkick = Instantiate(interKickFx, position, Quaternion.identity);
+        interkick.Play();
+        Destroy(interkick.gameObject, 2f);
         soundPlayer.PlaySound(interKickSoundEvent, position);
 
     }
@@ -73,7 +73,7 @@ public class FxManagerClient : SingletonMB<FxManagerClient>
     }
     public void Sumo_PlayPlayerFallFx(Vector3 position)
     {
-        GameObject fall_ = Instantiate(splahEffect, position, Quaternion.identity);
+        Instantiate(splahEffect, position, Quaternion.identity);
     }
 
     public void PlaySound(string soundEvent)

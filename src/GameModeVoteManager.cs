@@ -251,24 +251,24 @@ public class GameModeVoteManager : MonoBehaviour
 
         int playerCount = 0;
 
-        bool mirror = false;
+        bool singleModeVoted = false;
         
-        // mirror ends true only when exactly one mode has votes; a second voted mode resets it and
+        // singleModeVoted ends true only when exactly one mode has votes; a second voted mode resets it and
         // stops the scan.
         foreach (var item in votePerMode)
         {
-            List<byte> votes = item.Value;
-            if (votes.Count >= 1)
+            List<byte> modeVotes = item.Value;
+            if (modeVotes.Count >= 1)
             {
-                playerCount += votes.Count;
+                playerCount += modeVotes.Count;
                
-                if (mirror)
+                if (singleModeVoted)
                 {
-                    mirror = false;
+                    singleModeVoted = false;
                     break; // more than one gamemode has a vote
                 }
 
-                mirror = true;
+                singleModeVoted = true;
     
             }
         }
@@ -277,12 +277,12 @@ public class GameModeVoteManager : MonoBehaviour
 
         // Single-mode votes: one voter ends on the first step, several voters take 4 steps;
         // otherwise voteIterarions is used.
-        if (playerCount == 1 & mirror)
+        if (playerCount == 1 & singleModeVoted)
         {
             iteration = 1;
         }
 
-        else if (playerCount > 1 && mirror)
+        else if (playerCount > 1 && singleModeVoted)
         {
             iteration = 4;
         }
@@ -332,8 +332,7 @@ public class GameModeVoteManager : MonoBehaviour
                         if (iterationCount > iteration && modeId == item.Key) // end
                         {
                             playersVoteTokens[playerId].Validate();
-                            Color playerColor = VoteColor(playersVoteTokens[playerId]);
-                            option.Select(playerColor);
+                            option.Select(VoteColor(playersVoteTokens[playerId]));
                             hasFinished = true;
                             SoundPlayer.Instance.PlaySound(voteValidatedSound.Guid);
                             break;
@@ -342,8 +341,7 @@ public class GameModeVoteManager : MonoBehaviour
                     
                         playersVoteTokens[playerId].Animate();
                         
-                        Color c = VoteColor(playersVoteTokens[playerId]);
-                        option.AnimateColor(c);
+                        option.AnimateColor(VoteColor(playersVoteTokens[playerId]));
                         SoundPlayer.Instance.PlaySound(voteSelectedSound.Guid);
                         yield return new WaitForSeconds(time);
                     }

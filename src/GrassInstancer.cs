@@ -57,19 +57,19 @@ public class GrassInstancer : MonoBehaviour
 	{
 		// Rows follow zoneSize.y and columns zoneSize.x; a 10 by 4 zone at density 5 gives 20 rows
 		// of 50 blades.
-		int countX = Mathf.FloorToInt(zoneSize.y * grassDensity);
-		int countZ = Mathf.FloorToInt(zoneSize.x * grassDensity);
+		int countZ = Mathf.FloorToInt(zoneSize.y * grassDensity);
+		int countX = Mathf.FloorToInt(zoneSize.x * grassDensity);
 		batches.Add(new List<Matrix4x4>());
 		int currentBatchIndex = 0;
 		long vertexCount = 0;
 		combineInstances = new List<CombineInstance>();
-		for (int xIndex = 0; xIndex < countX; xIndex++)
+		for (int zIndex = 0; zIndex < countZ; zIndex++)
 		{
-			for(int zIndex = 0; zIndex < countZ; zIndex++)
+			for(int xIndex = 0; xIndex < countX; xIndex++)
 			{
 				//for each position
-				float xRatio = (float)zIndex / (float)countZ;
-				float zRatio = (float)xIndex / (float)countX;
+				float xRatio = (float)xIndex / countX;
+				float zRatio = (float)zIndex / countZ;
 				float x = xRatio * zoneSize.x;
 				float z = zRatio * zoneSize.y;
 				//offseting
@@ -161,14 +161,14 @@ public class GrassInstancer : MonoBehaviour
 
 			// Allocates every tick; the array size is set by the first SetVectorArray call, so
 			// adding displacers later is not reflected.
-			Vector4[] data = new Vector4[displacers.Count];
+			Vector4[] displacerPositions = new Vector4[displacers.Count];
 			int i = 0;
 			foreach(Transform displacer in displacers)
 			{
-				data[i] = displacer.position;
+				displacerPositions[i] = displacer.position;
 				i++;
 			}
-			_renderer.material.SetVectorArray("GrassDisplacers",data);
+			_renderer.material.SetVectorArray("GrassDisplacers",displacerPositions);
 			
 			yield return new WaitForSeconds(timeBetween);
 		}

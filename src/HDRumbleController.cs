@@ -81,13 +81,13 @@ public class HDRumbleController : MonoBehaviour
     /// <summary>
     /// The collision force is ignored; every wall impact plays the same file.
     /// </summary>
-    public void WallCollisionRumble(float f)
+    public void WallCollisionRumble(float force)
     {
         if (wallImpactRumbleFile != null)
             StartRumble(wallImpactRumbleFile);
     }
 
-    public void BallCollisionRumble(float f)
+    public void BallCollisionRumble(float force)
     {
         if (ballImpactRumbleFile != null)
             StartRumble(ballImpactRumbleFile);

@@ -27,14 +27,13 @@ public class HoleSignaler : MonoBehaviour
     {
     }
 
-    public void Init(bool b = true)
+    public void Init(bool block = true)
     {
         shield.SetActive(shieldActive);
         highlightHolder.SetActive(shieldActive);
-        var gameMode = SingletonMB<GameType>.Instance.gameModeData;
         // Without hole indicators in this game mode both visuals stay hidden and no toggle
         // animation plays.
-        if (gameMode.useHoleIndicator) ToggleBlock(b);
+        if (SingletonMB<GameType>.Instance.gameModeData.useHoleIndicator) ToggleBlock(block);
         else 
         {
             highlightHolder.gameObject.SetActive(false);
@@ -58,15 +57,15 @@ public class HoleSignaler : MonoBehaviour
         ToggleBlock(!shieldActive);
     }
 
-    public void ToggleBlock(bool b)
+    public void ToggleBlock(bool block)
     {
         // Calling with the current state does nothing, so no animation is replayed.
-        if (shieldActive == b)
+        if (shieldActive == block)
         {
             Debug.Log("hole was already in state");
             return;
         }
-        if (b)
+        if (block)
         {
             blockAnimation.Play();
         }
@@ -74,6 +73,6 @@ public class HoleSignaler : MonoBehaviour
         {
             unblockAnimation.Play();
         }
-        shieldActive = b;
+        shieldActive = block;
     }
 }

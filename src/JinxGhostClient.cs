@@ -55,14 +55,14 @@ public class JinxGhostClient : PickableObjectClient
     {
         //since the lerp is a infinite one, we need a more complex approach
         Vector3 targetDir = (target.transform.position - model.transform.position).normalized;
-        Vector3 dir = targetDir;
+        Vector3 heading = targetDir;
         // Loops until the model is within 0.5 units, one step per frame.
         while (Vector3.Distance(model.transform.position, target.transform.position) > .5f)
         {
             targetDir = (target.transform.position - model.transform.position).normalized;
-            Debug.Log(dir);
+            Debug.Log(heading);
             // Turns the heading toward the target by at most maxRotSpeed radians per step.
-            dir = Vector3.RotateTowards(dir, targetDir, maxRotSpeed, maxMagnitudedelta);
+            heading = Vector3.RotateTowards(heading, targetDir, maxRotSpeed, maxMagnitudedelta);
             // Snaps when the next step would overshoot, so the model does not oscillate around the
             // target.
             if (Vector3.Distance(model.transform.position, target.transform.position) < animationSpeed*TimeData.TickRate)
@@ -73,7 +73,7 @@ public class JinxGhostClient : PickableObjectClient
             {
                 // The step uses TimeData.TickRate rather than the frame delta, so the speed per
                 // frame is fixed.
-                model.transform.Translate(dir*animationSpeed*TimeData.TickRate);
+                model.transform.Translate(heading*animationSpeed*TimeData.TickRate);
             }
             yield return null;
         }

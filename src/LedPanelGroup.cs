@@ -23,14 +23,14 @@ public class LedPanelGroup : MonoBehaviour
     [SerializeField]
     private DisplayMode displayMode;
 
-    public void SetDisplayMode(DisplayMode dm)
+    public void SetDisplayMode(DisplayMode mode)
     {
         // Asking for the current mode returns early, so textures are not reassigned.
-        if(dm == displayMode)
+        if(mode == displayMode)
         {
             return;
         }
-        if(dm == DisplayMode.Duplicated)
+        if(mode == DisplayMode.Duplicated)
         {
             foreach (LedPanel panel in panelsInGroup)
             {
@@ -45,7 +45,7 @@ public class LedPanelGroup : MonoBehaviour
             }
         }
 
-        displayMode = dm;
+        displayMode = mode;
     }
 
     [ContextMenu("Duplicated")]

@@ -116,8 +116,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     
     void Start()
     {
-        ClientGSHolder clientGSHolder =  ClientGSHolder.Instance;        
-        clientGS = clientGSHolder.clientGS;
+        clientGS = ClientGSHolder.Instance.clientGS;
         online = (clientGS != null);
 
         if (online)
@@ -235,8 +234,8 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         // Get teams data
         for (int i = 0; i < GameGeneralData.teamSetupDatas.Length; i++)
         {
-            TeamSetupData teamSetupData1 = GameGeneralData.teamSetupDatas[i];
-            teamSetupData.Add(teamSetupData1.teamId, teamSetupData1);
+            TeamSetupData teamData = GameGeneralData.teamSetupDatas[i];
+            teamSetupData.Add(teamData.teamId, teamData);
         }
         
         foreach (var team in teams)
@@ -275,24 +274,24 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
         // Converts the local clock into a tick count and subtracts the ticks already run, leaving
         // how many ticks are due this frame. For example, with a 20 ms tick rate, TimeMs 10060
         // gives tick 503, so with TickId 500 three ticks run.
-        uint timePassed = TimeData.TimeMs / global::TimeData.TickRateMs;
+        uint ticksToProcess = TimeData.TimeMs / global::TimeData.TickRateMs;
         // TickId must never be ahead of the clock-derived tick. The subtraction is unsigned, so a
         // TickId ahead of the clock would wrap to a huge value, and the cap above would then only
         // bound the work done.
-        timePassed -= TickId;
+        ticksToProcess -= TickId;
 
         // Caps catch-up at maxTicksToProcess ticks per frame. After a long stall the surplus ticks
         // are skipped by moving TickId forward instead of being run, so with 120 ticks due, TickId
         // jumps by 100 and 20 run.
-        if (timePassed > maxTicksToProcess)
+        if (ticksToProcess > maxTicksToProcess)
         {
-            TickId += timePassed - maxTicksToProcess;
-            timePassed = maxTicksToProcess;
+            TickId += ticksToProcess - maxTicksToProcess;
+            ticksToProcess = maxTicksToProcess;
         }
 
         // Each due tick pumps the online service first, so incoming packets are handled before
         // this tick's inputs and time sync are sent.
-        for (int i = 0; i < timePassed; i++)
+        for (int i = 0; i < ticksToProcess; i++)
         {
             if (online)
             {
@@ -363,8 +362,7 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     {
         // Renders the interpolated snapshot TimeStateDelay behind the local clock, so there are
         // usually two received states to blend between.
-        uint delay = this.TimeData.TimeStateDelay;
-        GameSnapshot actualGameSnapshot = Interpolator.Get(delay);
+        GameSnapshot actualGameSnapshot = Interpolator.Get(this.TimeData.TimeStateDelay);
 
         // Update players
         foreach (KeyValuePair<byte, PlayerItemState> item in actualGameSnapshot.PlayersStates)
@@ -796,9 +794,9 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
     public void DralaLioEvent_ShowWinnerScreen(byte[] leadingPlayersIds)
     {
         List<PlayerClient> leadingPlayers = new List<PlayerClient>();
-        foreach (byte bID in leadingPlayersIds)
+        foreach (byte playerId in leadingPlayersIds)
         {
-            if (Players.TryGetValue(bID, out PlayerClient player))
+            if (Players.TryGetValue(playerId, out PlayerClient player))
             {
                 leadingPlayers.Add(player);
             }
@@ -948,13 +946,13 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
             RuntimeManager.StudioSystem.setParameterByName("Game State", 2);
 
             List<PlayerMatchInfo> infos = MatchInfoHolder.Instance.GetMatchInfo().PlayersInfos; // Get old info
-            int numberOfForRealPlayer = infos.Count;
+            int realPlayerCount = infos.Count;
             for (int i = 0; i < infos.Count; i++)
             {
                 if (infos[i].isReplacementBot == true)
-                    numberOfForRealPlayer -= 1;
+                    realPlayerCount -= 1;
             }
-            RuntimeManager.StudioSystem.setParameterByName("Players Left", numberOfForRealPlayer);
+            RuntimeManager.StudioSystem.setParameterByName("Players Left", realPlayerCount);
         }
         
         // Load scene if host
@@ -1267,13 +1265,13 @@ public class LevelManagerClient : SingletonMB<LevelManagerClient>
                 {
                     Debug.LogError("STOP EVERYTHING");
                     List<PlayerMatchInfo> infos = MatchInfoHolder.Instance.GetMatchInfo().PlayersInfos; // Get old info
-                    int numberOfForRealPlayer = infos.Count;
+                    int realPlayerCount = infos.Count;
                     for (int i = 0; i < infos.Count; i++)
                     {
                         if (infos[i].isReplacementBot == true)
-                            numberOfForRealPlayer -= 1;
+                            realPlayerCount -= 1;
                     }
-                    RuntimeManager.StudioSystem.setParameterByName("Players Left", numberOfForRealPlayer);
+                    RuntimeManager.StudioSystem.setParameterByName("Players Left", realPlayerCount);
                 }
 
                 // The mode parameter is set to 0 and then to the real mode. This change is made
