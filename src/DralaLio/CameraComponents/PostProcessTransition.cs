@@ -21,7 +21,7 @@ namespace DralaLio.CameraComponents
             {
                 elapsed += Time.deltaTime;
                 // Progress runs from 0 towards 1 and may pass 1 slightly on the last frame.
-                float v = elapsed / duration;
+                float progress = elapsed / duration;
                 yield return null;
             }
         }

@@ -22,8 +22,7 @@ namespace DralaLio.Modifiers
 
         void UpdateMaterial(Team team)
         {
-            Material mat = GetMat(team);
-            UpdateMaterial(mat);
+            UpdateMaterial(GetMat(team));
         }
 
         /// <summary>

@@ -17,12 +17,12 @@ namespace DralaLio.SpecialRules
             this.levelManager = levelManager;
             this.datas = new List<SpecialRulesData_Client>();
 
-            var sdatas = levelManager.GameModeData.specialRulesClient;
-            for (int i = 0; i < sdatas.Count; i++)
+            var configuredRules = levelManager.GameModeData.specialRulesClient;
+            for (int i = 0; i < configuredRules.Count; i++)
             {
                 // Each configured rule must be a SpecialRulesData_Client, or this cast throws. The
                 // rules keep their configured order for every callback.
-                this.datas.Add((SpecialRulesData_Client)sdatas[i]);
+                this.datas.Add((SpecialRulesData_Client)configuredRules[i]);
             }
 
             for (int i = 0; i < this.datas.Count; i++)
@@ -102,35 +102,35 @@ namespace DralaLio.SpecialRules
             return false;
         }
 
-        public void StartRunMethodEveryXSeconds(Action myMethodName, float delayBetweenRun)
+        public void StartRunMethodEveryXSeconds(Action method, float delayBetweenRun)
         {
-            StartCoroutine(RunMethodEveryXSeconds(myMethodName, delayBetweenRun));
+            StartCoroutine(RunMethodEveryXSeconds(method, delayBetweenRun));
         }
 
         /// <summary>
         /// This loop has no exit condition. It runs until the manager stops or is disabled, which
         /// halts its coroutines.
         /// </summary>
-        private IEnumerator RunMethodEveryXSeconds(Action myMethodName, float delayBetweenRun)
+        private IEnumerator RunMethodEveryXSeconds(Action method, float delayBetweenRun)
         {
             while (true)
             {
                 // The wait happens before each call, so the first run comes one delay after the
                 // start. WaitForSeconds uses scaled time, so it stalls while timeScale is 0.
                 yield return new WaitForSeconds(delayBetweenRun);
-                myMethodName();
+                method();
             }
         }
         
-        public void StartRunMethodInXSeconds(Action myMethodName, float delayBetweenRun)
+        public void StartRunMethodInXSeconds(Action method, float delay)
         {
-            StartCoroutine(RunMethodInXSeconds(myMethodName, delayBetweenRun));
+            StartCoroutine(RunMethodInXSeconds(method, delay));
         }
 
-        private IEnumerator RunMethodInXSeconds(Action myMethodName, float delayBetweenRun)
+        private IEnumerator RunMethodInXSeconds(Action method, float delay)
         {
-            yield return new WaitForSeconds(delayBetweenRun);
-            myMethodName();
+            yield return new WaitForSeconds(delay);
+            method();
         }
 
         public Coroutine StartSpecialCoroutine(IEnumerator myCoroutine)

@@ -47,10 +47,10 @@ namespace DralaLio.UI
             // This list is filled but never read; the cast throws if an entry is not a
             // RandomRuleData.
             List<RandomRuleData> randomRules = new List<RandomRuleData> ();
-            List<ScriptableObject> tempRandomRules = gameType.gameModeData.randomRules;
-            for(int i = 0; i < tempRandomRules.Count; i++)
+            List<ScriptableObject> modeRandomRules = gameType.gameModeData.randomRules;
+            for(int i = 0; i < modeRandomRules.Count; i++)
             {
-                randomRules.Add((RandomRuleData)tempRandomRules[i]);
+                randomRules.Add((RandomRuleData)modeRandomRules[i]);
             }
         }
 
@@ -199,18 +199,18 @@ namespace DralaLio.UI
         /// </summary>
         IEnumerator CountDown(float duration)
         {
-            float t = duration;
+            float timeLeft = duration;
 
-            while (t > 0)
+            while (timeLeft > 0)
             {
-                t -= Time.deltaTime;
-                if(t < 0)
+                timeLeft -= Time.deltaTime;
+                if(timeLeft < 0)
                 {
                     CountdownText.text = "GO";
                 }
                 else
                 {
-                    CountdownText.text = Mathf.FloorToInt(t + 1).ToString();
+                    CountdownText.text = Mathf.FloorToInt(timeLeft + 1).ToString();
                 }
 
                 yield return null;
@@ -273,7 +273,7 @@ namespace DralaLio.UI
 
                     // Expects Objects to be an object[] whose first entry is the winners list; any
                     // other shape throws or passes null.
-                    List<PlayerClient> winners  = ((object[])dralaLioEvent.Objects)[0] as List<PlayerClient>;
+                    List<PlayerClient> winners  = dralaLioEvent.Objects[0] as List<PlayerClient>;
                     ShowWinnerScreen(winners);
 
                     if(randomRuleCoroutine != null)

@@ -101,7 +101,7 @@ namespace DralaLio.UI
             }
             else
             {
-                bronzeMedal.SetEmpty(); ;
+                bronzeMedal.SetEmpty();
             }
 
             if (int.TryParse(medals.Substring(1, 1), out val))

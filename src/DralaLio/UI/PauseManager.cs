@@ -70,7 +70,7 @@ namespace DralaLio.UI
             mainMultiplayerButton.Select();
 
             // Resets the shader clock to the current game time on every opening.
-            t = Time.time;
+            unscaledTime = Time.time;
 
             // The listeners are added before the slider values are set, so setting the values
             // below also fires them and updates the fill images. Each is removed first, so
@@ -80,15 +80,15 @@ namespace DralaLio.UI
             sfxVolumeSlider.onValueChanged.AddListener(OnSFXVolumeChanged);
             musicVolumeSlider.onValueChanged.AddListener(OnMusicVolumeChanged);
 
-            float v = 10;
+            float volume = 10;
             
-            FMODUnity.RuntimeManager.StudioSystem.getParameterByName("Music Volume", out v);
+            FMODUnity.RuntimeManager.StudioSystem.getParameterByName("Music Volume", out volume);
             // FMOD volume parameters run from 0 to 10 and the sliders from 0 to 5. A parameter of
             // 6 shows as 3.
-            musicVolumeSlider.value = v / 10 * 5;
+            musicVolumeSlider.value = volume / 10 * 5;
             
-            FMODUnity.RuntimeManager.StudioSystem.getParameterByName("SFX Volume", out v);
-            sfxVolumeSlider.value = v / 10 * 5;
+            FMODUnity.RuntimeManager.StudioSystem.getParameterByName("SFX Volume", out volume);
+            sfxVolumeSlider.value = volume / 10 * 5;
 
             // A stored 2 means muted. 1 means enabled, and 0 is what GetInt returns when the key
             // was never saved, so it also counts as enabled. Any other value leaves the icon and
@@ -130,7 +130,7 @@ namespace DralaLio.UI
 
             mainMultiplayerButton.Select();
 
-            t = Time.time;
+            unscaledTime = Time.time;
         }
 
         public void ActivateButtons()
@@ -141,14 +141,14 @@ namespace DralaLio.UI
             }
         }
 
-        float t;
+        float unscaledTime;
 
         void Update()
         {
             // Unscaled delta time keeps the UnscaledTime shader value moving even when
             // Time.timeScale is zero during pause.
-            t += Time.unscaledDeltaTime;
-            Shader.SetGlobalFloat("UnscaledTime", t);
+            unscaledTime += Time.unscaledDeltaTime;
+            Shader.SetGlobalFloat("UnscaledTime", unscaledTime);
 
             UpdateOption();
         }

@@ -282,11 +282,11 @@ namespace DralaLio.UI
                 // the list order is the display order.
                 for (int i = 0; i < liveLeft; i++)
                 {
-                    var pointSpawner = Instantiate(SingletonMB<GameType>.Instance.gameGeneralData.lifePrefab.GetComponent<PointPlayerPanel>(),
+                    var lifePoint = Instantiate(SingletonMB<GameType>.Instance.gameGeneralData.lifePrefab.GetComponent<PointPlayerPanel>(),
                         livesHolder.transform);
-                    pointSpawner.PlaySpawnAnim();
-                    pointSpawner.GetComponent<Image>().sprite = setup.LifeSprite;
-                    this.lives.Add(pointSpawner);
+                    lifePoint.PlaySpawnAnim();
+                    lifePoint.GetComponent<Image>().sprite = setup.LifeSprite;
+                    this.lives.Add(lifePoint);
                 }
 
                 // The FiftyShades mode replaces the score with the idol gauge. The original fill
@@ -330,11 +330,11 @@ namespace DralaLio.UI
                     }
 
 
-                    var pointSpawner = SingletonMB<GameType>.Instance.gameGeneralData.roundPointPrefab
+                    var roundPointPrefab = SingletonMB<GameType>.Instance.gameGeneralData.roundPointPrefab
                         .GetComponent<RoundPointPanel>();
                     for (int i = 0; i < pointsToFill; i++)
                     {
-                        var panel = Instantiate(pointSpawner, rpHolder);
+                        var panel = Instantiate(roundPointPrefab, rpHolder);
                         if (pointsToFill > 2)
                         {
                             panel.transform.localScale = Vector3.one * 0.2f;
@@ -658,7 +658,7 @@ namespace DralaLio.UI
                 case DralaLioEventTypes.EndMatch:
                     break;
                 case DralaLioEventTypes.PlayerStun:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         PlayOnGettingHitSequence();
                         break;
@@ -666,7 +666,7 @@ namespace DralaLio.UI
 
                     break;
                 case DralaLioEventTypes.OnPlayerEliminated:
-                    if (((dralaLioEvent.Objects as object[])[0] as PlayerItemClient).Id == playerId)
+                    if ((dralaLioEvent.Objects[0] as PlayerItemClient).Id == playerId)
                     {
                         // A running jinx pulse is stopped and the scale and colour it animates are
                         // reset, so a knocked-out panel is not left mid-pulse.
@@ -686,7 +686,7 @@ namespace DralaLio.UI
                     break;
                 case DralaLioEventTypes.PlayerScored:
 
-                    var playerItem = ((dralaLioEvent.Objects as object[])[0] as PlayerItemClient);
+                    var playerItem = dralaLioEvent.Objects[0] as PlayerItemClient;
                     var player = playerItem.Player;
                     // Matches either the player or the player's team. For a single-player panel
                     // teamId is -1, so this relies on real team ids never being -1.
@@ -695,7 +695,7 @@ namespace DralaLio.UI
                         // Slot 1 holds the new total score, not an increment. It is written
                         // straight to the text and used as the count of round points that should
                         // be lit.
-                        ScoreToAdd = (int) ((object[]) dralaLioEvent.Objects)[1];
+                        ScoreToAdd = (int) dralaLioEvent.Objects[1];
                         if (IdolSlider.gameObject.activeSelf)
                         {
                             // Each point fills 1/roundMaxScore of the gauge. For example, with
@@ -754,37 +754,37 @@ namespace DralaLio.UI
                 case DralaLioEventTypes.DevicesInitializationOnClient:
                     break;
                 case DralaLioEventTypes.OnPlayerSpawned:
-                    var playerItem2 = ((dralaLioEvent.Objects as object[])[0] as PlayerItemClient);
-                    var player2 = playerItem2.Player;
-                    if (playerItem2.Id == playerId || player2.SetupData.teamSetupData.teamId == teamId)
+                    var spawnedItem = dralaLioEvent.Objects[0] as PlayerItemClient;
+                    var spawnedPlayer = spawnedItem.Player;
+                    if (spawnedItem.Id == playerId || spawnedPlayer.SetupData.teamSetupData.teamId == teamId)
                     {
                         Reveal();
                     }
 
                     break;
                 case DralaLioEventTypes.LoseCrown:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         onLoseCrownSequencer.Play();
                     }
 
                     break;
                 case DralaLioEventTypes.GainCrown:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         onRevealCrownSequencer.Play();
                     }
 
                     break;
                 case DralaLioEventTypes.PlayerIsIdle:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         SetSmilingFace();
                     }
 
                     break;
                 case DralaLioEventTypes.TutoKickValidated:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         ValidateKickTuto();
                         hideKickSequence.Play();
@@ -792,7 +792,7 @@ namespace DralaLio.UI
 
                     break;
                 case DralaLioEventTypes.TutoRollValidated:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         ValidateRollTuto();
                         hideRollSequence.Play();
@@ -802,7 +802,7 @@ namespace DralaLio.UI
                 case DralaLioEventTypes.PlayerGettingHitCompassItem:
                     break;
                 case DralaLioEventTypes.OnIdolDroped:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         hasIdol = false;
                         // The glow tween loops forever, so it has to be killed here before the
@@ -822,7 +822,7 @@ namespace DralaLio.UI
 
                     break;
                 case DralaLioEventTypes.OnIdolPickedUp:
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[0] == playerId)
+                    if ((byte) dralaLioEvent.Objects[0] == playerId)
                     {
                         hasIdol = true;
                         IdolSliderBG.color = idolSliderBGColor * 1.3f;
@@ -935,13 +935,13 @@ namespace DralaLio.UI
                 case DralaLioModifierEventTypes.ModifierAdded:
                     // Modifier payloads hold the ModifierData in slot 0 and the player id as a
                     // byte in slot 1.
-                    var modifierType1 = (ModifierData) ((object[]) dralaLioEvent.Objects)[0];
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[1] == playerId)
+                    var addedModifier = (ModifierData) dralaLioEvent.Objects[0];
+                    if ((byte) dralaLioEvent.Objects[1] == playerId)
                     {
-                        AddModifier(modifierType1);
+                        AddModifier(addedModifier);
                         // A jinx curse also starts the countdown-synced pulse, and removing it
                         // stops the pulse and resets the scale and colour.
-                        if (modifierType1.Type == ModifierDataType.JinxCurseItemContraint)
+                        if (addedModifier.Type == ModifierDataType.JinxCurseItemContraint)
                         {
                             StartPulseJinxSequencer();
                         }
@@ -949,11 +949,11 @@ namespace DralaLio.UI
 
                     break;
                 case DralaLioModifierEventTypes.ModifierRemoved:
-                    var modifierType2 = (ModifierData) ((object[]) dralaLioEvent.Objects)[0];
-                    if ((byte) ((object[]) dralaLioEvent.Objects)[1] == playerId)
+                    var removedModifier = (ModifierData) dralaLioEvent.Objects[0];
+                    if ((byte) dralaLioEvent.Objects[1] == playerId)
                     {
-                        RemoveModifier(modifierType2);
-                        if (modifierType2.Type == ModifierDataType.JinxCurseItemContraint)
+                        RemoveModifier(removedModifier);
+                        if (removedModifier.Type == ModifierDataType.JinxCurseItemContraint)
                         {
                             StopPulseJinxSequencer();
                             transform.localScale = originalScale;
@@ -976,9 +976,9 @@ namespace DralaLio.UI
         /// </summary>
         IEnumerator PulseCoroutine()
         {
-            var timerToWait = SingletonMB<UICountDown>.Instance.GetCurrentDuration();
-            var power = Mathf.FloorToInt(timerToWait);
-            float tempo = timerToWait - power;
+            var timeLeft = SingletonMB<UICountDown>.Instance.GetCurrentDuration();
+            var wholeSeconds = Mathf.FloorToInt(timeLeft);
+            float tempo = timeLeft - wholeSeconds;
             
             AnimationStepBase step = null;
 
@@ -988,19 +988,19 @@ namespace DralaLio.UI
                 if(step is DOTweenAnimationStep)
                 {
                     var dOTweenAnimationStep = (DOTweenAnimationStep) step;
-                    GameObjectAnimationStep animationStep = (GameObjectAnimationStep) dOTweenAnimationStep;
+                    GameObjectAnimationStep animationStep = dOTweenAnimationStep;
 
-                    if (timerToWait < 5)
+                    if (timeLeft < 5)
                     {
                         animationStep.Duration = 0;
                         tempo %= 0.25f;
                     }
-                    else if (timerToWait < 15)
+                    else if (timeLeft < 15)
                     {
                         animationStep.Duration = 0.25f;
                         tempo %= 0.50f;
                     }
-                    else if (timerToWait < 30)
+                    else if (timeLeft < 30)
                     {
                         animationStep.Duration = 0.75f;
                     }
@@ -1012,16 +1012,16 @@ namespace DralaLio.UI
             // After playing, the timer is read again, and the coroutine waits until the next band
             // edge (15 or 5 seconds) so the Delay can be recomputed for the faster tempo. For
             // example, at 12s it waits 7s. At 5s or below, tempo keeps its earlier remainder.
-            timerToWait = SingletonMB<UICountDown>.Instance.GetCurrentDuration();
+            timeLeft = SingletonMB<UICountDown>.Instance.GetCurrentDuration();
 
             
-            if (timerToWait > 15)
+            if (timeLeft > 15)
             {
-                tempo = Mathf.Abs(15 - timerToWait);
+                tempo = Mathf.Abs(15 - timeLeft);
             }
-            else if(timerToWait > 5)
+            else if(timeLeft > 5)
             {
-                tempo = Mathf.Abs(5 - timerToWait);
+                tempo = Mathf.Abs(5 - timeLeft);
             }
 
             yield return new WaitForSeconds(tempo);

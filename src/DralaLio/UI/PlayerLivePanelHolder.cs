@@ -11,9 +11,9 @@ namespace DralaLio.UI {
 		/// Only InitLevel repositions the panel, so the player count is read fresh each time the
 		/// level spawns its players.
 		/// </summary>
-		public virtual void OnMMEvent(DralaLioClientEvent tdEvent )
+		public virtual void OnMMEvent(DralaLioClientEvent dralaLioEvent )
 		{
-			if( tdEvent.EventType == DralaLioEventTypes.InitLevel) {
+			if( dralaLioEvent.EventType == DralaLioEventTypes.InitLevel) {
 				Initialise();
 			}
 		}

@@ -66,8 +66,7 @@ namespace DralaLio.UI{
             // Modifiers with no icon are dropped, since the display needs one.
             if (data.modifierIcon != null)
             {
-                var message = new MessageStack(data, gain);
-                stack.Add(message);
+                stack.Add(new MessageStack(data, gain));
             }
         }
 

@@ -15,7 +15,7 @@ namespace DralaLio.UI
         public SpriteRenderer iconSprite;
         public TextMeshProUGUI text;
         private Animator animator;
-        private PlayerItemClient data;
+        private PlayerItemClient playerItem;
 
         string gainModName = "GainModifier";
         string loseModName = "LoseModifier";
@@ -28,10 +28,10 @@ namespace DralaLio.UI
             this.message = message;
             // Needs a PlayerItemClient in a parent; without one the outline colour lookup below
             // throws.
-            data = GetComponentInParent<PlayerItemClient>();
+            playerItem = GetComponentInParent<PlayerItemClient>();
 
             text.text = newText;
-            text.outlineColor = data.Player.SetupData.colorPalette.UiHighlight;
+            text.outlineColor = playerItem.Player.SetupData.colorPalette.UiHighlight;
             this.isText = isText;
 
             if(isText)

@@ -103,7 +103,7 @@ namespace DralaLio.UI
         // if X is equal and smaller than maxPoints, as last point will also be a Special but it will be handled as Goal and white flag will pop up next to it if the player gets the goal
         public void SetupScoreBoard(int maxPoints, int distanceBetweenSpecials = -1)
         {
-	        var cnter = 0;
+	        var pointsSinceSpecial = 0;
 	        extraPoint = LevelManagerClient.Instance.isTieBreaker ? 3 : 0;
 
 	        var prefab = SingletonMB<GameType>.Instance.gameGeneralData.scoreBoardPointPrefab.GetComponent<ScoreBoardPoint>();
@@ -116,18 +116,18 @@ namespace DralaLio.UI
 		        // than later ones.
 		        if (i == 0) {
 			        scoreBoardPoint.Setup( ScoreDotType.Start );
-			        cnter++;
+			        pointsSinceSpecial++;
 		        }
 		        else if (i == maxPoints ) {
 			        scoreBoardPoint.Setup( ScoreDotType.Goal );
 		        }
-		        else if (cnter == distanceBetweenSpecials) {
-			        cnter = 0;
+		        else if (pointsSinceSpecial == distanceBetweenSpecials) {
+			        pointsSinceSpecial = 0;
 			        scoreBoardPoint.Setup( ScoreDotType.Special );
 		        }
 		        else {
 			        scoreBoardPoint.Setup( ScoreDotType.Basic );
-			        cnter++;
+			        pointsSinceSpecial++;
 		        }
               
 		        scoreBoardPoints.Add(scoreBoardPoint);
@@ -164,8 +164,7 @@ namespace DralaLio.UI
 		        if (point.GetDotType() == ScoreDotType.Goal) {
 			        // also wait one point reveal time so that flag pops up with the same delay as point icon came up
 			        yield return new WaitForSeconds( timeToRevealScoreBoard / maxScore );
-			        var flag =  point.RevealFlag();
-			        yield return flag.WaitForCompletion();
+			        yield return point.RevealFlag().WaitForCompletion();
 		        }
 	        }
         }
@@ -354,7 +353,6 @@ namespace DralaLio.UI
         }
         
         public void OnMMEvent(DralaLioEvent dralaLioEvent) {
-	        var eventType = dralaLioEvent.EventType;
         }
         
         protected virtual void OnEnable()

@@ -95,10 +95,10 @@ namespace DralaLio.UI {
 		}
 
 		/// <summary>
-		/// Plays the hide sequence after t seconds. The trailing 3s wait has no effect on anything.
+		/// Plays the hide sequence after delay seconds. The trailing 3s wait has no effect on anything.
 		/// </summary>
-		public IEnumerator HideAfter( float t ) {
-			yield return new WaitForSeconds( t );
+		public IEnumerator HideAfter( float delay ) {
+			yield return new WaitForSeconds( delay );
 			hideSequence.Play();
 			yield return new WaitForSeconds( 3f );
 		}

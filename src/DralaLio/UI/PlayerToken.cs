@@ -34,7 +34,6 @@ namespace DralaLio.UI {
 			set => _rectTrans = value;
 		}
 		
-		private int myVar;
 		private TextMeshProUGUI _rankText;
 		public TextMeshProUGUI RankDisplayText {
 			get {
@@ -66,8 +65,7 @@ namespace DralaLio.UI {
 			// The rank token is reset to the origin first, so each reveal slides from the same
 			// start point.
 			rankDisplayToken.anchoredPosition = Vector2.zero;
-			var revealRank = rankDisplayToken.DOAnchorPos( rankDisplayRevealPos, 0.25f );
-			yield return revealRank.WaitForCompletion();
+			yield return rankDisplayToken.DOAnchorPos( rankDisplayRevealPos, 0.25f ).WaitForCompletion();
 			yield return new WaitForSeconds( 0.3f );
 		}
 		

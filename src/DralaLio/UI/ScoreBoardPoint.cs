@@ -66,9 +66,7 @@ namespace DralaLio.UI
 
         public Tween Reveal()
         {
-            Tween tween = image.transform.DOScale(originalScale, 0.6f).SetEase(Ease.OutElastic);
-
-            return tween;
+            return image.transform.DOScale(originalScale, 0.6f).SetEase(Ease.OutElastic);
         }
 
         public void SteppedOn()

@@ -79,22 +79,22 @@ namespace DralaLio.UI
         {
             int max = unsorted[0].score;
 
-            PlayerScorePanel maxscorescore = unsorted[0];
+            PlayerScorePanel maxScorePanel = unsorted[0];
 
             for (int i = 1; i < unsorted.Count; i++)
             {
                 if (unsorted[i].score > max)
                 {
-                    maxscorescore = unsorted[i];
+                    maxScorePanel = unsorted[i];
                     max = unsorted[i].score;
 
                 } else if (unsorted[i].score == max && playerId == unsorted[i].playerId)
                 {
-                    maxscorescore = unsorted[i];
+                    maxScorePanel = unsorted[i];
                 }
             }
 
-            return maxscorescore;
+            return maxScorePanel;
         }
 
 
@@ -121,13 +121,13 @@ namespace DralaLio.UI
 
             int max = unsorted[0].score;
 
-            PlayerScorePanel maxscorescore = unsorted[0];
+            PlayerScorePanel maxScorePanel = unsorted[0];
 
             for (int i = 1; i < unsorted.Count; i++)
             {
                 if (unsorted[i].score > max)
                 {
-                    maxscorescore = unsorted[i];
+                    maxScorePanel = unsorted[i];
                     max = unsorted[i].score;
 
                 }
@@ -135,14 +135,14 @@ namespace DralaLio.UI
                 {
                     // On a tie, only the panel of the given player can take the spot, and only if
                     // its rank number is lower.
-                    if ( unsorted[i].playerId == playerId && getRankFromId(unsorted[i].playerId) < getRankFromId(maxscorescore.playerId))
+                    if ( unsorted[i].playerId == playerId && getRankFromId(unsorted[i].playerId) < getRankFromId(maxScorePanel.playerId))
                     {
-                        maxscorescore = unsorted[i];
+                        maxScorePanel = unsorted[i];
                     }
                 }
             }
 
-            return maxscorescore;
+            return maxScorePanel;
         }
         /// <summary>
         /// Positions go top to bottom, one verticalPadding apart, and are centred for 2 to 4

@@ -92,21 +92,21 @@ namespace DralaLio.UI
             // A value no real second can take, so the first UpdateClock always writes the text and
             // starts a pulse.
             lastSecond = -10;
-            var t = duration;
-            currentDuration = t;
+            var timeLeft = duration;
+            currentDuration = timeLeft;
             var hasBlinked = false;
-            while (t > 0)
+            while (timeLeft > 0)
             {
                 // Update fmod event for timerJinxed here
                 if (isJinxed)
                 {
-                    RuntimeManager.StudioSystem.setParameterByName("timeUntilExplosion" , t);
+                    RuntimeManager.StudioSystem.setParameterByName("timeUntilExplosion" , timeLeft);
                 }
 
                 // hasBlinked makes the red colour and warning sound happen once on crossing 10
-                // seconds, not every frame. If t rises above 10 again, the flag resets and they
+                // seconds, not every frame. If timeLeft rises above 10 again, the flag resets and they
                 // can repeat.
-                if (t <= 10 && !hasBlinked)
+                if (timeLeft <= 10 && !hasBlinked)
                 {
                     clock.color = Color.red;
                     if (playSound)
@@ -116,23 +116,23 @@ namespace DralaLio.UI
                     }
                     hasBlinked = true;
                 }
-                else if (t > 10)
+                else if (timeLeft > 10)
                 {
                     clock.color = BaseColor;
                     hasBlinked = false;
                 }
 
-                t -= Time.deltaTime;
-                currentDuration = t;
+                timeLeft -= Time.deltaTime;
+                currentDuration = timeLeft;
                 
                 // The LED screen countdown appears once showTimerAt seconds have elapsed. It waits
                 // while a random-rule coroutine is running and is retried every frame until shown.
-                if (!clock.gameObject.activeInHierarchy && t <= duration - SingletonMB<GameType>.Instance.gameModeData.showTimerAt && SingletonMB<LedScreenManager>.Instance.randomRuleCoroutine == null)
+                if (!clock.gameObject.activeInHierarchy && timeLeft <= duration - SingletonMB<GameType>.Instance.gameModeData.showTimerAt && SingletonMB<LedScreenManager>.Instance.randomRuleCoroutine == null)
                 {
-                    SingletonMB<LedScreenManager>.Instance.ShowCountDown();;
+                    SingletonMB<LedScreenManager>.Instance.ShowCountDown();
                 }
                 
-                UpdateClock(t);
+                UpdateClock(timeLeft);
                 yield return null;
             }
 
@@ -162,14 +162,14 @@ namespace DralaLio.UI
             // example, duration 70, 40 left, min 1.0 and max 1.3 gives 1.0 + 0.3 × 30/60 = 1.15.
             // Durations of 10 or less divide by zero or a negative number, but the override below
             // then applies.
-            float value = (maxPulseSize - minPulseSize) * ((duration - currentDuration)/(duration - 10)) + minPulseSize;
+            float pulseScale = (maxPulseSize - minPulseSize) * ((duration - currentDuration)/(duration - 10)) + minPulseSize;
         
             if (currentDuration <= 10)
             {
-                value = maxPulseSize;
+                pulseScale = maxPulseSize;
             }
 
-            transform.localScale = Vector3.one * value;       
+            transform.localScale = Vector3.one * pulseScale;       
             // Each pulse snaps up to the computed scale and eases back to 1 over one second, so it
             // matches the per-second tick.
             tweenPulse = transform.DOScale( 1, 1 ).SetEase(Ease.OutExpo);

@@ -220,10 +220,10 @@ namespace DralaLio.UI
                 case DralaLioEventTypes.SpawnAlertPlayerEffect:
                     // The event payload is an object[] in the order index, position, rotation,
                     // override flag. A different order or type would make these casts throw.
-                    byte playerIndex = (byte) ((object[]) dralaLioEvent.Objects)[0];
-                    Vector3 point = (Vector3) ((object[]) dralaLioEvent.Objects)[1];
-                    float rot = (float) ((object[]) dralaLioEvent.Objects)[2];
-                    bool overrideRot = (bool) ((object[]) dralaLioEvent.Objects)[3];
+                    byte playerIndex = (byte) dralaLioEvent.Objects[0];
+                    Vector3 point = (Vector3) dralaLioEvent.Objects[1];
+                    float rot = (float) dralaLioEvent.Objects[2];
+                    bool overrideRot = (bool) dralaLioEvent.Objects[3];
 
                     // Alert positions arrive in world space and are turned into screen pixels for
                     // the overlay canvas.
@@ -237,20 +237,20 @@ namespace DralaLio.UI
                     break;
 
                 case DralaLioEventTypes.SpawnAlertPreEffect:
-                    Vector3 pos = (Vector3) ((object[]) dralaLioEvent.Objects)[0];
-                    float foot = (float) ((object[]) dralaLioEvent.Objects)[1];
-                    bool isOverride = (bool) ((object[]) dralaLioEvent.Objects)[2];
+                    Vector3 pos = (Vector3) dralaLioEvent.Objects[0];
+                    float rotation = (float) dralaLioEvent.Objects[1];
+                    bool isOverride = (bool) dralaLioEvent.Objects[2];
 
                     pos = Camera.main.WorldToScreenPoint(pos);
                     // This alert type is shown only in the two soccer modes. The flag picks a foot
                     // (true) or head (false) icon.
                     if (GameType.Instance.gameModeData.multiplayerGameMode == MultiplayerGameMode.GoalFootSoccer)
                     {
-                        SpawnPlayerAlert(true, pos, foot, isOverride);
+                        SpawnPlayerAlert(true, pos, rotation, isOverride);
                     }
                     else if (GameType.Instance.gameModeData.multiplayerGameMode == MultiplayerGameMode.GoalHeadSoccer)
                     {
-                        SpawnPlayerAlert(false, pos, foot, isOverride);
+                        SpawnPlayerAlert(false, pos, rotation, isOverride);
                     }
 
                     break;
@@ -373,21 +373,21 @@ namespace DralaLio.UI
         private void SpawnTeamLivePanel()
         {
             var allPlayers = LevelManagerClient.Instance.PlayersMatch;
-            Dictionary<TeamSetupData, List<IPlayerMatch>> dic = new Dictionary<TeamSetupData, List<IPlayerMatch>>();
+            Dictionary<TeamSetupData, List<IPlayerMatch>> playersByTeam = new Dictionary<TeamSetupData, List<IPlayerMatch>>();
             foreach (var item in allPlayers)
             {
-                if (dic.ContainsKey(item.SetupData.teamSetupData))
-                    dic[item.SetupData.teamSetupData].Add(item);
+                if (playersByTeam.ContainsKey(item.SetupData.teamSetupData))
+                    playersByTeam[item.SetupData.teamSetupData].Add(item);
                 else
-                    dic.Add(item.SetupData.teamSetupData, new List<IPlayerMatch>() {item});
+                    playersByTeam.Add(item.SetupData.teamSetupData, new List<IPlayerMatch>() {item});
             }
 
             PlayerLivePanel prefab = gameGeneralData.playerLivePanelPrefab.GetComponent<PlayerLivePanel>();
             if (gameModeData.playerHasLives)
             {
-                PlayerItemClient[] panels = new PlayerItemClient[4];
-                int playerIndex = 0;
-                List<TeamSetupData> keys = new List<TeamSetupData>(dic.Keys);
+                PlayerItemClient[] slotPlayers = new PlayerItemClient[4];
+                int teamOrder = 0;
+                List<TeamSetupData> keys = new List<TeamSetupData>(playersByTeam.Keys);
                 // Teams are sorted by teamId so that slot order does not depend on dictionary key
                 // order.
                 keys.Sort((x, y) => x.teamId.CompareTo(y.teamId));
@@ -400,32 +400,32 @@ namespace DralaLio.UI
                         // k+2 and so on. With two teams, team 0 takes slots 0 and 2 and team 1
                         // takes slots 1 and 3. A team with more than two players, or more than two
                         // teams, would write past the 4-slot array.
-                        panels[playerIndex + i * 2] = players[i];
+                        slotPlayers[teamOrder + i * 2] = players[i];
                     }
 
-                    playerIndex++;
+                    teamOrder++;
                 }
 
                 // Panels are built from the last slot to the first. Empty slots are skipped, so a
                 // team with one player leaves its holder empty.
-                for (int i = panels.Length - 1; i >= 0; i--)
+                for (int i = slotPlayers.Length - 1; i >= 0; i--)
                 {
-                    if (panels[i] == null) continue;
+                    if (slotPlayers[i] == null) continue;
                     var panel = Instantiate(prefab, playerPanelHolders[i]);
-                    panel.Initialization(panels[i].Player, gameModeData.playerMaxLives, i % 2 == 1, true);
+                    panel.Initialization(slotPlayers[i].Player, gameModeData.playerMaxLives, i % 2 == 1, true);
                 }
 
                 return;
             } // TEAM HAVE SCORE
 
-            int playerIndex2 = 0;
-            List<TeamSetupData> keys2 = new List<TeamSetupData>(dic.Keys);
-            keys2.Sort((x, y) => x.teamId.CompareTo(y.teamId));
-            foreach (TeamSetupData key in keys2)
+            int slotIndex = 0;
+            List<TeamSetupData> sortedTeams = new List<TeamSetupData>(playersByTeam.Keys);
+            sortedTeams.Sort((x, y) => x.teamId.CompareTo(y.teamId));
+            foreach (TeamSetupData key in sortedTeams)
             {
-                var panel = Instantiate(prefab, playerPanelHolders[playerIndex2]);
-                panel.Initialization(dic[key], key, playerIndex2 % 2 == 1);
-                playerIndex2++;
+                var panel = Instantiate(prefab, playerPanelHolders[slotIndex]);
+                panel.Initialization(playersByTeam[key], key, slotIndex % 2 == 1);
+                slotIndex++;
             }
         }
 
@@ -529,7 +529,7 @@ namespace DralaLio.UI
 
                 // start with a countdown of 3
                 float ratio = timeSinceCalled / time;
-                int t3int = 0;
+                int shownStep = 0;
                 while (timeSinceCalled < time)
                 {
                     yield return null;
@@ -540,15 +540,15 @@ namespace DralaLio.UI
                     // The floor of 3 * ratio moves 0 -> 1 -> 2 -> 3 as unscaled time passes. The
                     // text then shows 3, 2, 1 and finally 0. For example, with time = 3, the value
                     // becomes 1 after 1 s, and the label changes to "2".
-                    int current3Int = Mathf.FloorToInt(3 * ratio);
+                    int currentStep = Mathf.FloorToInt(3 * ratio);
 
-                    if (current3Int != t3int)
+                    if (currentStep != shownStep)
                     {
-                        countdownText.text = (3 - current3Int).ToString();
+                        countdownText.text = (3 - currentStep).ToString();
 
                         // Only the last step, when the ratio reaches 1, also fades the label out.
                         // Every step gets the punch and the tick sound.
-                        if (current3Int != 3)
+                        if (currentStep != 3)
                         {
                             countdownText.rectTransform.DOPunchScale(Vector3.one * 0.3f, 0.2f, 2, 0.3f).SetUpdate(true)
                                 .OnStart(() => PlayTimerSound());
@@ -561,7 +561,7 @@ namespace DralaLio.UI
                         }
 
 
-                        t3int = current3Int;
+                        shownStep = currentStep;
                     }
                 }
 
