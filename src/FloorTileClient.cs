@@ -78,7 +78,7 @@ public class FloorTileClient : MonoBehaviour
                     wait = 0.2f;
                 }
                
-                (dotweenAnim).Duration = wait;
+                dotweenAnim.Duration = wait;
             }
            
             blinkSequence.Play();

@@ -334,13 +334,11 @@ namespace DralaLio.PlayerComponents
             
             var startAlphaColor = _line.ColorStart;
             startAlphaColor.a = Mathf.Lerp(minAlpha, maxAlpha, lerp);
-            startAlphaColor.a = Mathf.Lerp(minAlpha, maxAlpha, lerp);
             // In range the line becomes solid and fully opaque; thickness is left to the pulse
             // tween.
             if (lerp >= 0.98 && validTarget)
             {
                 startAlphaColor.a = 1;
-                endAlphaColor.a = 1;
                 endAlphaColor.a = 1;
                 _line.DashType = DashType.Basic;
             }
