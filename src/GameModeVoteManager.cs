@@ -253,8 +253,8 @@ public class GameModeVoteManager : MonoBehaviour
 
         bool singleModeVoted = false;
         
-        // singleModeVoted ends true only when exactly one mode has votes; a second voted mode resets it and
-        // stops the scan.
+        // singleModeVoted ends true only when exactly one mode has votes; a second voted mode resets
+        // it and stops the scan.
         foreach (var item in votePerMode)
         {
             List<byte> modeVotes = item.Value;

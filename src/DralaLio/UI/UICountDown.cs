@@ -104,8 +104,8 @@ namespace DralaLio.UI
                 }
 
                 // hasBlinked makes the red colour and warning sound happen once on crossing 10
-                // seconds, not every frame. If timeLeft rises above 10 again, the flag resets and they
-                // can repeat.
+                // seconds, not every frame. If timeLeft rises above 10 again, the flag resets and
+                // they can repeat.
                 if (timeLeft <= 10 && !hasBlinked)
                 {
                     clock.color = Color.red;
